@@ -1,0 +1,63 @@
+using SysaVo.ChartFX;
+using SysaVo.ChartFX.Base;
+using Galleries = SysaVo.ChartFX.Base.Galleries;
+using C				= SysaVo.ChartFX.Base.GalleryAttribute;
+
+namespace SysaVo.ChartFX.Statistical.Server
+{
+	/// <summary>	
+	/// Class for drawing the frequency polygon.</summary>
+	/// <remarks>
+	/// 	A frequency polygon draws a curve going from point to point in each interval. Each point 
+	///		is placed at the center of each interval. 
+	/// </remarks>
+	public sealed class FrequencyPolygon : IntervalChartWithNormal, IGalleryType
+	{
+		/// <summary>
+		/// Same base as Histogram; only the gallery id and the base gallery differ.
+		/// </summary>
+		public FrequencyPolygon()
+		{
+			m_eGallery			= Galleries.Gallery.FrequencyPolygon;
+		}
+
+		#region Satisfy Pure Virtual Functions
+
+		protected internal override void Attach(Statistics statistics)
+		{
+			base.Attach(statistics);
+			// Lines is the base gallery here, yet the shared Paint still passes Gallery.Bar as the
+			// gallery number to it.
+			m_baseGallery = statistics.hp.GetGalleryObj(Gallery.Lines);
+		}
+		#endregion
+
+		#region IGalleryType Members
+
+		GalleryProp IGalleryType.GetProperties(int gallery)
+		{
+			return GalleryProp.SPECIAL_ATTR | GalleryProp.REGULAR_ATTR | GalleryProp.STACKED | GalleryProp.STACKED_100;
+		}
+		#region Chart Attributes
+
+		object IGalleryType.GetAttr(int gallery, GalleryAttribute attr, int attrFlag, PaintMarkBase pm)
+		{
+			switch(attr)
+			{
+			// Reset clears shared interval settings; the name and picture below are looked up by
+			// key in m_statistics.
+			case C.AttrReset:					Reset();											break;	
+			case C.AttrGetNumUseTypes:			return 1;
+			case C.AttrUseType:					return m_statistics.GetPicture("res.FrequencyPolygon.bmp");
+			case C.AttrGalleryName:				
+				string []names					= new string[1];
+				names[0]						= m_statistics.GetString("frequencypolygon");
+				return names;
+			}
+			return null;
+		}
+		#endregion
+
+		#endregion
+	}
+}

@@ -1,0 +1,314 @@
+namespace SysaVo.ChartFX.Statistical.Server
+{
+	using System;
+	using System.Collections;
+	using System.ComponentModel;
+
+	/// <summary>
+	/// StudiesCollection class contains a collection of Study objects.
+	/// </summary>
+	public sealed class StudiesCollection : System.Collections.CollectionBase
+	{
+		private Statistics m_Statistics;
+
+		#region Constructors
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="StudiesCollection"/> class.
+		/// </summary>
+		public StudiesCollection()
+		{}
+
+		internal StudiesCollection(Statistics Statistics)
+		{
+			m_Statistics = Statistics;
+		}
+
+		#endregion
+		#region Methods
+
+		internal void RefreshAll()
+		{
+			foreach (Study study in List)
+				study.Refresh();
+		}
+
+		internal void DetachAll()
+		{
+			foreach (Study study in List)
+				study.RemoveStatistics();
+		}
+
+		internal void AttachAll(Statistics Statistics)
+		{
+			// The engine is stored first so that studies added later are linked to this same
+			// engine.
+			m_Statistics = Statistics;
+			foreach (Study study in List)
+				study.Attach(Statistics);
+		}
+
+		protected override void OnInsert(int index, Object value)
+		{
+			// This runs before the item is stored, so if Attach throws, the study is not added.
+			base.OnInsert(index, value);
+			Study Study = value as Study;
+			if (Study != null)
+				Study.Attach(m_Statistics);
+		}
+		
+		protected override void OnRemove(int index, Object value)
+		{
+			// Studies are unlinked while they are still in the list; base.OnRemove runs only
+			// afterwards.
+			Study Study = value as Study;
+			if (Study != null)
+				Study.RemoveStatistics();
+			base.OnRemove(index, value);
+		}
+
+		protected override void OnClear()
+		{
+			// CollectionBase calls OnClear before it empties the list, so DetachAll still sees
+			// every study and unlinks each one from the engine.
+			base.OnClear();
+			DetachAll();
+			// Repaints the chart area so the cleared studies disappear from it; this is skipped
+			// when there is no engine or no chart area.
+			if (m_Statistics != null && m_Statistics.ChartArea != null)
+				m_Statistics.ChartArea.Invalidate(true);
+		}
+
+		/// <summary>
+		/// Adds an object to the end of the collection.
+		/// </summary>
+		public void Add(Study obj)
+		{
+			List.Add(obj);
+		}
+
+		public StudyCustom AddTitle(String text)
+		{
+			StudyCustom StudyCustom = new StudyCustom(0,text);
+			Add(StudyCustom);
+			return StudyCustom;
+		}
+
+		public void Add(StudyGroup group)
+		{
+			// The groups read their titles through m_Statistics, so that field must be set. A
+			// collection built with the parameterless constructor fails here. A group value not
+			// listed adds nothing.
+			switch (group)
+			{
+				case StudyGroup.CentralTendencyMean:
+					AddTitle(m_Statistics.GetResourceString("ct"));
+					Add(Analysis.Mean);
+					Add(Analysis.Range);
+					Add(Analysis.StandardDeviation);
+					Add(Analysis.Variance);
+					Add(Analysis.StandardError);
+					Add(Analysis.Skewness);
+					Add(Analysis.Kurtosis);
+					Add(Analysis.ZScores);
+					Add(Analysis.ErrorBars);
+					break;
+				case StudyGroup.CentralTendencyMedian:
+					AddTitle(m_Statistics.GetResourceString("ct"));
+					Add(Analysis.Median);
+					Add(Analysis.Range);
+					Add(Analysis.LowerQuartile);
+					Add(Analysis.UpperQuartile);
+					Add(Analysis.IQR);
+					break;
+				case StudyGroup.XYCorrelation:
+					AddTitle(m_Statistics.GetResourceString("xy"));
+					Add(Analysis.RegressionLine);
+					Add(Analysis.PearsonCorrelationCoefficient);
+					Add(Analysis.CoefficientOfDetermination);
+					Add(Analysis.StandardErrorOfEstimate);
+					Add(Test.RegressionFTest);
+					Add(Test.RegressionTTest);
+					break;
+				case StudyGroup.TwoPopulations:
+					AddTitle(m_Statistics.GetResourceString("2p"));
+					Add(TestMulti.FTestEqual);
+					Add(TestMulti.TTestMeans);
+					break;
+				case StudyGroup.MatchedPopulations:
+					{
+						AddTitle(m_Statistics.GetResourceString("mp"));
+						Add(TestMulti.FTestEqual);
+						Add(TestMulti.TTestMatched);
+						break;
+					}
+				// Section titles come first, and each study follows the title it belongs under.
+				// The rows under each title reuse the same treatments, error and total labels.
+				case StudyGroup.Anova:
+					AddTitle(m_Statistics.GetResourceString("anova"));
+					AddTitle(m_Statistics.GetResourceString("sos"));
+					{
+						Study Study;
+						Study = Add(AnalysisMulti.AnovaSSTR);
+						Study.Text = m_Statistics.GetResourceString("treatments");
+						Study = Add(AnalysisMulti.AnovaSSE);
+						Study.Text = m_Statistics.GetResourceString("error");
+						Study = Add(AnalysisMulti.AnovaSST);
+						Study.Text = m_Statistics.GetResourceString("total");
+					}
+					AddTitle(m_Statistics.GetResourceString("dof"));
+					{
+						Study Study;
+						Study = Add(AnalysisMulti.AnovaDFNumerator);
+						Study.Text = m_Statistics.GetResourceString("treatments");
+						Study = Add(AnalysisMulti.AnovaDFDenominator);
+						Study.Text = m_Statistics.GetResourceString("error");
+						Study = Add(AnalysisMulti.AnovaDFTotal);
+						Study.Text = m_Statistics.GetResourceString("total");
+					}
+					AddTitle(m_Statistics.GetResourceString("ms"));
+					{
+						Study Study;
+						Study = Add(AnalysisMulti.AnovaMSTR);
+						Study.Text = m_Statistics.GetResourceString("treatments");
+						Study = Add(AnalysisMulti.AnovaMSE);
+						Study.Text = m_Statistics.GetResourceString("error");
+						Study = Add(AnalysisMulti.AnovaF);
+						// The two F rows are not indented, unlike the rows above them.
+						Study.Indented = false;
+						Study = Add(TestMulti.AnovaF);
+						Study.Indented = false;
+					}
+					break;
+				case StudyGroup.Spc:
+					AddTitle(m_Statistics.GetResourceString("spc"));
+					Add(Analysis.Mean);
+					Add(Analysis.Sigma1);
+					Add(Analysis.Sigma2);
+					Add(Analysis.Sigma3);
+					Add(Analysis.Usl);
+					Add(Analysis.Lsl);
+					Add(Analysis.Cpk);
+					Add(Test.Weco);
+					break;
+			}
+		}
+
+		public Study Add(Analysis analysis)
+		{
+			Study Study = Study.CreateStudy(analysis);
+			Add(Study);
+			return Study;
+		}
+
+		public Study Add(AnalysisMulti analysis)
+		{
+			Study Study = Study.CreateStudy(analysis);
+			Add(Study);
+			return Study;
+		}
+
+		public StudyTest Add(Test test)
+		{
+			StudyTest StudyTest = Study.CreateStudy(test);
+			Add(StudyTest);
+			return StudyTest;
+		}
+
+		public StudyTest Add(TestMulti test)
+		{
+			StudyTest StudyTest = Study.CreateStudy(test);
+			Add(StudyTest);
+			return StudyTest;
+		}
+
+		public StudyFormula Add(DistributionFormula distribution)
+		{
+			StudyFormula StudyFormula = Study.CreateStudy(distribution);
+			Add(StudyFormula);
+			return StudyFormula;
+		}
+		
+		#endregion
+		#region Properties
+
+		/// <summary>
+		/// Gets the element at the specified index. In C#, this property is the indexer for the <see cref="StudiesCollection"/> class.
+		/// </summary>
+		public Study this[int n]
+		{ get { return (Study)List[n]; } }
+		
+		#endregion
+		#region Methods
+
+		/// <summary>
+		/// Inserts an element into the <see cref="StudiesCollection"/> at the specified index.
+		/// </summary>
+		public void Insert(int index, Study obj)
+		{
+			List.Insert(index, obj);
+		}
+
+		/// <summary>
+		/// Removes a specific object from the collection.
+		/// </summary>
+		/// <exception cref="System.ArgumentException">
+		/// Occurs when the object cannot be removed.
+		/// </exception>
+		public void Remove(Study obj)
+		{
+			List.Remove(obj);
+		}
+
+		/// <summary>
+		/// Returns a value indicating whether an item exists in the <see cref="StudiesCollection"/>.
+		/// </summary>
+		public bool Contains(Study obj)
+		{
+			return List.Contains(obj);
+		}
+
+		/// <summary>
+		/// Copies the StudiesCollection elements to an existing one-dimensional Array, starting at the specified array index.
+		/// </summary>
+		public void CopyTo(Study[] array, int index)
+		{
+			List.CopyTo(array, index);
+		}
+
+		/// <summary>
+		/// Searches for the specified object and returns the zero-based index of the first occurrence within the entire <see cref="StudiesCollection"/>.
+		/// </summary>
+		public int IndexOf(Study obj)
+		{
+			return List.IndexOf(obj);
+		}
+
+		public Study Find(StudyType studyType, int id)
+		{
+			// The lookup key is the type times 100 plus the id, so type 2 with id 5 is looked up
+			// as 205.
+			id += (int)studyType * 100;
+			return FindByKey(id);
+		}
+
+		internal Study FindByKey(int id)
+		{
+			// Returns the first study with a matching key, or null when none matches.
+			foreach (Study Study in List)
+				if (Study.Id == id)
+					return Study;
+			return null;
+		}
+
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public void AddRange(Study[] items)
+		{
+			// Each item goes through Add so that every study is linked to the engine; a null item
+			// throws there.
+			foreach (Study Study in items)
+				Add(Study);
+		}
+		#endregion
+	}
+}

@@ -5,7 +5,7 @@ namespace SysaVo.ChartFX.Statistical.Designer
 	using System.ComponentModel;
 	using System.Diagnostics;
 	using System.Windows.Forms ;
-	using SysaVo.ChartFX.Statistical.WinForms ;
+	using SysaVo.ChartFX.Statistical.Server ;
 	using SysaVo.ChartFX.Wizard ;
 
     [ToolboxItem(false)]
@@ -337,11 +337,11 @@ namespace SysaVo.ChartFX.Statistical.Designer
 			if (m_checkBoxCentralTendencyMedian.Checked)
 				m_pStat.Studies.Add( StudyGroup.CentralTendencyMedian ) ;
 			if (m_checkBoxXYCorrelation.Checked)
-				m_pStat.Studies.Add( StudyGroup.Correlation ) ;
+				m_pStat.Studies.Add( StudyGroup.XYCorrelation ) ;
 			if( m_checkBoxTwoPopulationsMean.Checked )
-				m_pStat.Studies.Add( StudyGroup.TwoPopulationsMean ) ;
+				m_pStat.Studies.Add( StudyGroup.TwoPopulations ) ;
 			if( m_checkBoxMatched.Checked )
-				m_pStat.Studies.Add( StudyGroup.Matched ) ;
+				m_pStat.Studies.Add( StudyGroup.MatchedPopulations ) ;
 			if( m_checkBoxAnova.Checked )
 				m_pStat.Studies.Add( StudyGroup.Anova ) ;
 			if( m_checkBoxSpc.Checked )

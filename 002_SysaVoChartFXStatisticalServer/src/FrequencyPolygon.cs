@@ -1,6 +1,6 @@
 using SysaVo.ChartFX;
 using SysaVo.ChartFX.Base;
-using Galleries = SysaVo.ChartFX.Base.Galleries;
+using Galleries = SysaVo.ChartFX.Statistical.Server.Galleries;
 using C				= SysaVo.ChartFX.Base.GalleryAttribute;
 
 namespace SysaVo.ChartFX.Statistical.Server
@@ -28,7 +28,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 			base.Attach(statistics);
 			// Lines is the base gallery here, yet the shared Paint still passes Gallery.Bar as the
 			// gallery number to it.
-			m_baseGallery = statistics.hp.GetGalleryObj(Gallery.Lines);
+			m_baseGallery = statistics.iContainerX.GetGalleryObj(Gallery.Lines);
 		}
 		#endregion
 
@@ -48,10 +48,10 @@ namespace SysaVo.ChartFX.Statistical.Server
 			// key in m_statistics.
 			case C.AttrReset:					Reset();											break;	
 			case C.AttrGetNumUseTypes:			return 1;
-			case C.AttrUseType:					return m_statistics.GetPicture("res.FrequencyPolygon.bmp");
+			case C.AttrUseType:					return m_statistics.Bitmap("res.FrequencyPolygon.bmp");
 			case C.AttrGalleryName:				
 				string []names					= new string[1];
-				names[0]						= m_statistics.GetString("frequencypolygon");
+				names[0]						= m_statistics.Res("frequencypolygon");
 				return names;
 			}
 			return null;

@@ -74,7 +74,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 		{
 			// Chart-core persistence stores only which gallery is current; any other pass stores
 			// each gallery's own settings and leaves the current choice alone.
-			if ((p.Flags & PerFlags.IsChartCore) != PerFlags.None) {
+			if ((p.Flags & ObjFlags.IsChartCore) != ObjFlags.None) {
 				// When reading, the selection is first taken from the gallery object the chart
 				// already holds, and the stored value, if present, then overrides it.
 				if (read && chart != null) {
@@ -144,7 +144,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 			rChart.Attach(stats);
 			pChart.Attach(stats);
 			npChart.Attach(stats);
-			this.chart = stats.Chart;
+			this.chart = stats.chart;
 			UpdateProps();
 		}
 

@@ -1,6 +1,6 @@
 using SysaVo.ChartFX;
 using SysaVo.ChartFX.Base;
-using Galleries = SysaVo.ChartFX.Base.Galleries;
+using Galleries = SysaVo.ChartFX.Statistical.Server.Galleries;
 
 namespace SysaVo.ChartFX.Statistical.Server
 {
@@ -30,7 +30,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 			base.Attach(statistics);
 			// Columns are painted by the Bar gallery, which the shared Paint always calls with
 			// Gallery.Bar.
-			m_baseGallery		= statistics.hp.GetGalleryObj(Gallery.Bar);
+			m_baseGallery		= statistics.iContainerX.GetGalleryObj(Gallery.Bar);
 		}
 		#endregion
 
@@ -50,10 +50,10 @@ namespace SysaVo.ChartFX.Statistical.Server
 			case GalleryAttribute.AttrReset:					Reset();											break;	
 			case GalleryAttribute.AttrGetNumUseTypes:			return 1;
 			// The picture and name lookups need m_statistics, so they work only after Attach.
-			case GalleryAttribute.AttrUseType:					return m_statistics.GetPicture("res.Histogram.bmp");
+			case GalleryAttribute.AttrUseType:					return m_statistics.Bitmap("res.Histogram.bmp");
 			case GalleryAttribute.AttrGalleryName:				
 				string []names			= new string[1];
-				names[0]				= m_statistics.GetString("histogram");
+				names[0]				= m_statistics.Res("histogram");
 				return names;
 			}
 			return null;

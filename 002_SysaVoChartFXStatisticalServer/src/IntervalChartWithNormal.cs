@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 
 using SysaVo.ChartFX;
 using SysaVo.ChartFX.Base;
-using Galleries = SysaVo.ChartFX.Base.Galleries;
+using Galleries = SysaVo.ChartFX.Statistical.Server.Galleries;
 using SysaVo.ChartFX.Extensions;
 using SysaVo.ChartFX.Statistical;
 
@@ -267,7 +267,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 			if(m_hitMode == _HitMode.Nil)
 			{
 				_HitMode hover			= HitTest(args);
-				((_Control)m_statistics.hp.Window).Cursor = (hover != _HitMode.Nil)?(Cursors.VSplit):(Cursors.Arrow);
+				((_Control)m_statistics.iContainerX.Window).Cursor = (hover != _HitMode.Nil)?(Cursors.VSplit):(Cursors.Arrow);
 
 				return false;
 			}

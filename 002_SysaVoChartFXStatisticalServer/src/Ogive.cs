@@ -1,6 +1,6 @@
 using SysaVo.ChartFX;
 using SysaVo.ChartFX.Base;
-using Galleries = SysaVo.ChartFX.Base.Galleries;
+using Galleries = SysaVo.ChartFX.Statistical.Server.Galleries;
 using C				= SysaVo.ChartFX.Base.GalleryAttribute;
 
 namespace SysaVo.ChartFX.Statistical.Server
@@ -44,7 +44,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 		protected internal override void Attach(Statistics statistics)
 		{
 			base.Attach(statistics);
-			m_baseGallery		= statistics.hp.GetGalleryObj(Gallery.Lines);
+			m_baseGallery		= statistics.iContainerX.GetGalleryObj(Gallery.Lines);
 		}
 
 		#endregion
@@ -74,10 +74,10 @@ namespace SysaVo.ChartFX.Statistical.Server
 			{
 			case C.AttrReset:					Reset();											break;	
 			case C.AttrGetNumUseTypes:			return 1;
-			case C.AttrUseType:					return m_statistics.GetPicture("res.Ogive.bmp");
+			case C.AttrUseType:					return m_statistics.Bitmap("res.Ogive.bmp");
 			case C.AttrGalleryName:				
 				string []names					= new string[1];
-				names[0]						= m_statistics.GetString("ogive");
+				names[0]						= m_statistics.Res("ogive");
 				return names;
 				
 			}

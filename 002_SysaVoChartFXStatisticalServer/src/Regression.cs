@@ -4,7 +4,7 @@ using System.Drawing;
 using SysaVo.ChartFX;
 using SysaVo.ChartFX.Base;
 using GalleryAttrFlag		= SysaVo.ChartFX.Base.GalleryAttrFlag;
-using Galleries				= SysaVo.ChartFX.Base.Galleries;
+using Galleries				= SysaVo.ChartFX.Statistical.Server.Galleries;
 using C						= SysaVo.ChartFX.Base.GalleryAttribute;
 using SysaVo.ChartFX.Statistical;
 
@@ -33,7 +33,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 		{
 			m_statistics		= statistics;
 			// Points are drawn by the Scatter gallery; this class only adds the line.
-			m_parent			= statistics.hp.GetGalleryObj(Gallery.Scatter);
+			m_parent			= statistics.iContainerX.GetGalleryObj(Gallery.Scatter);
 		}
 
 		#region IPersistable Members
@@ -68,7 +68,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 			{
 			case C.AttrReset:					Resrtore();											break;	
 			case C.AttrGetNumUseTypes:			return 1;
-			case C.AttrUseType:					return m_statistics.GetPicture("res.Regression.bmp");
+			case C.AttrUseType:					return m_statistics.Bitmap("res.Regression.bmp");
 
 
 			case C.AttrToolTip:
@@ -83,7 +83,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 				break;
 			case C.AttrGalleryName:				
 				string []names					= new string[1];
-				names[0]						= m_statistics.GetString("regression");
+				names[0]						= m_statistics.Res("regression");
 				return names;
 			}
 
@@ -103,7 +103,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 			if(!pm.m_bDetecting && pm.m_nCurVal == pm.m_nLastVal)
 			{
 				// A negative result means the series has no calculator, so no line is drawn.
-				int n					= m_statistics.FindCalculator(pm.m_nCurSer);
+				int n					= m_statistics.CpkActualIndex(pm.m_nCurSer);
 
 				if(n >= 0)
 				{
@@ -133,7 +133,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 		{
 			// Only activation switches the gallery; deactivation leaves it unchanged.
 			if(value)
-				m_statistics.Gallery.m_eGallery	= Galleries.Gallery.Regression;			
+				m_statistics.Gallery.current	= Galleries.Gallery.Regression;			
 
 		}
 

@@ -20,7 +20,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 [DesignerAttribute(typeof(SysaVo.ChartFX.Extensions.Design.LinkedExtensionDesigner))]
 [DefaultPropertyAttribute("Chart")]
 public class Statistics : Component, IExtensionX, IDataX, IMouseX, IPaintX, IPersistable,
-	IRequiresDisplayInfo, IDisposable, ISmartTag
+	IRequiresDisplayInfo, IDisposable, IWizardHost
 {
 	private const int Build = 6;
 
@@ -61,7 +61,7 @@ public class Statistics : Component, IExtensionX, IDataX, IMouseX, IPaintX, IPer
 		legendBoxValue;
 
 	private int
-		selectedSeries;
+		selectedSeries, selectedAxis;
 
 	private int
 		commandBase;
@@ -101,6 +101,7 @@ public class Statistics : Component, IExtensionX, IDataX, IMouseX, IPaintX, IPer
 		legendAdded = false;
 		maxStatPerSeriesCount = 95;
 		selectedSeries = -1;
+		selectedAxis = -1;
 		mouseHandler = null;
 		calcs = calcRaw = new CalculatorMulti();
 		serialize = false;
@@ -151,7 +152,14 @@ public class Statistics : Component, IExtensionX, IDataX, IMouseX, IPaintX, IPer
 		// CheckLicense throws before any owner state is assigned, so a rejected owner leaves the
 		// extension unattached.
 		CheckLicense(newOwner);
+		return AttachLicensed(newOwner);
+	}
 
+	/// <summary>
+	/// The part of Attach that runs once the licence check has passed.
+	/// </summary>
+	internal bool AttachLicensed(IContainerX newOwner)
+	{
 		iContainerX = newOwner;
 		chart = newOwner as Chart;
 		
@@ -196,7 +204,7 @@ public class Statistics : Component, IExtensionX, IDataX, IMouseX, IPaintX, IPer
 		RemoveChartCommand();
 
 		if (studiesCollection != null)
-			studiesCollection.OwnerDetaching();
+			studiesCollection.DetachAll();
 
 		if (legend != null)
 		{
@@ -364,9 +372,12 @@ public class Statistics : Component, IExtensionX, IDataX, IMouseX, IPaintX, IPer
 
 		if (studiesCollection != null)
 		{
-			foreach (Study s in studiesCollection)
-				if (s.Visible)
-					r |= s.DrawValues(graph, rect, photoStyle, pass, invalidatedInPass);
+			foreach (Study study in studiesCollection)
+			{
+				IStudyElement s = study as IStudyElement;
+				if (s != null && s.Visible)
+					r |= s.DrawLayer(graph, rect, photoStyle, pass, invalidatedInPass);
+			}
 		}
 
 		return r;
@@ -378,9 +389,12 @@ public class Statistics : Component, IExtensionX, IDataX, IMouseX, IPaintX, IPer
 
 		if (studiesCollection != null)
 		{
-			foreach (Study s in studiesCollection)
-				if (s.Visible)
-					r |= s.DrawValuesAfter(graph, rect, photoStyle, pass, invalidatedInPass);
+			foreach (Study study in studiesCollection)
+			{
+				IStudyElement s = study as IStudyElement;
+				if (s != null && s.Visible)
+					r |= s.DrawOverlay(graph, rect, photoStyle, pass, invalidatedInPass);
+			}
 		}
 
 		return r;
@@ -467,7 +481,7 @@ public class Statistics : Component, IExtensionX, IDataX, IMouseX, IPaintX, IPer
 		calc.Set(data, sampleData, freeze);
 
 		if (studiesCollection != null)
-			studiesCollection.Changed(this);
+			studiesCollection.AttachAll(this);
 		
 		if (legend != null)
 			legend.RebuildImage(true);
@@ -507,7 +521,7 @@ public class Statistics : Component, IExtensionX, IDataX, IMouseX, IPaintX, IPer
 		calcs = calcRaw;
 
 		if (studiesCollection != null)
-			studiesCollection.ClearError();
+			studiesCollection.RefreshAll();
 	}
 	
 	internal int CpkYMultiplier
@@ -519,7 +533,7 @@ public class Statistics : Component, IExtensionX, IDataX, IMouseX, IPaintX, IPer
 		set {
 			cpkYMultiplier = value;
 			if (studiesCollection != null)
-				studiesCollection.ClearError();
+				studiesCollection.RefreshAll();
 		}
 	}
 	
@@ -565,6 +579,25 @@ public class Statistics : Component, IExtensionX, IDataX, IMouseX, IPaintX, IPer
 	internal Bitmap Bitmap(string name)
 	{
 		return new Bitmap(this.GetType(), name);
+	}
+
+	/// <summary>
+	/// Updates what depends on the list of studies: the legend command, the legend rows and the
+	/// layout.
+	/// </summary>
+	internal void Refresh()
+	{
+		UpdChartCommands();
+		if (legend != null)
+			legend.RebuildImage(true);
+		RecalcLayout();
+	}
+
+	internal ScaleInfo ScaleInfo
+	{
+		get {
+			return chart == null ? null : chart.ScaleInfo;
+		}
 	}
 
 	internal void RecalcLayout()
@@ -643,7 +676,7 @@ public class Statistics : Component, IExtensionX, IDataX, IMouseX, IPaintX, IPer
 
 	#region Smart Tag stuff
 
-	bool ISmartTag.ShowWizard
+	bool IWizardHost.ShowWizard
 	{
 		get
 		{
@@ -779,7 +812,7 @@ public class Statistics : Component, IExtensionX, IDataX, IMouseX, IPaintX, IPer
 			// ClearError makes studies re-evaluate with the new confidence. The value lives in
 			// maxStatPerSeriesCount, with a default of 95.
 			if (studiesCollection != null)
-				studiesCollection.ClearError();
+				studiesCollection.RefreshAll();
 		}
 	}
 	
@@ -795,6 +828,24 @@ public class Statistics : Component, IExtensionX, IDataX, IMouseX, IPaintX, IPer
 			selectedSeries = value;
 			if (legend != null)
 				legend.RebuildImage(true);
+		}
+	}
+
+	/// <summary>
+	/// The value axis the studies use; -1 lets each study follow its series' axis.
+	/// </summary>
+	[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+	[Browsable(false)]
+	public int SelectedAxis
+	{
+		get {
+			return selectedAxis;
+		}
+
+		set {
+			selectedAxis = value;
+			if (studiesCollection != null)
+				studiesCollection.RefreshAll();
 		}
 	}
 

@@ -36,7 +36,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 		internal void DetachAll()
 		{
 			foreach (Study study in List)
-				study.RemoveStatistics();
+				study.Detach();
 		}
 
 		internal void AttachAll(Statistics Statistics)
@@ -63,7 +63,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 			// afterwards.
 			Study Study = value as Study;
 			if (Study != null)
-				Study.RemoveStatistics();
+				Study.Detach();
 			base.OnRemove(index, value);
 		}
 
@@ -75,8 +75,8 @@ namespace SysaVo.ChartFX.Statistical.Server
 			DetachAll();
 			// Repaints the chart area so the cleared studies disappear from it; this is skipped
 			// when there is no engine or no chart area.
-			if (m_Statistics != null && m_Statistics.ChartArea != null)
-				m_Statistics.ChartArea.Invalidate(true);
+			if (m_Statistics != null && m_Statistics.chart != null)
+				m_Statistics.chart.Invalidate(true);
 		}
 
 		/// <summary>
@@ -102,7 +102,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 			switch (group)
 			{
 				case StudyGroup.CentralTendencyMean:
-					AddTitle(m_Statistics.GetResourceString("ct"));
+					AddTitle(m_Statistics.Res("ct"));
 					Add(Analysis.Mean);
 					Add(Analysis.Range);
 					Add(Analysis.StandardDeviation);
@@ -114,7 +114,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 					Add(Analysis.ErrorBars);
 					break;
 				case StudyGroup.CentralTendencyMedian:
-					AddTitle(m_Statistics.GetResourceString("ct"));
+					AddTitle(m_Statistics.Res("ct"));
 					Add(Analysis.Median);
 					Add(Analysis.Range);
 					Add(Analysis.LowerQuartile);
@@ -122,7 +122,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 					Add(Analysis.IQR);
 					break;
 				case StudyGroup.XYCorrelation:
-					AddTitle(m_Statistics.GetResourceString("xy"));
+					AddTitle(m_Statistics.Res("xy"));
 					Add(Analysis.RegressionLine);
 					Add(Analysis.PearsonCorrelationCoefficient);
 					Add(Analysis.CoefficientOfDetermination);
@@ -131,13 +131,13 @@ namespace SysaVo.ChartFX.Statistical.Server
 					Add(Test.RegressionTTest);
 					break;
 				case StudyGroup.TwoPopulations:
-					AddTitle(m_Statistics.GetResourceString("2p"));
+					AddTitle(m_Statistics.Res("2p"));
 					Add(TestMulti.FTestEqual);
 					Add(TestMulti.TTestMeans);
 					break;
 				case StudyGroup.MatchedPopulations:
 					{
-						AddTitle(m_Statistics.GetResourceString("mp"));
+						AddTitle(m_Statistics.Res("mp"));
 						Add(TestMulti.FTestEqual);
 						Add(TestMulti.TTestMatched);
 						break;
@@ -145,34 +145,34 @@ namespace SysaVo.ChartFX.Statistical.Server
 				// Section titles come first, and each study follows the title it belongs under.
 				// The rows under each title reuse the same treatments, error and total labels.
 				case StudyGroup.Anova:
-					AddTitle(m_Statistics.GetResourceString("anova"));
-					AddTitle(m_Statistics.GetResourceString("sos"));
+					AddTitle(m_Statistics.Res("anova"));
+					AddTitle(m_Statistics.Res("sos"));
 					{
 						Study Study;
 						Study = Add(AnalysisMulti.AnovaSSTR);
-						Study.Text = m_Statistics.GetResourceString("treatments");
+						Study.Text = m_Statistics.Res("treatments");
 						Study = Add(AnalysisMulti.AnovaSSE);
-						Study.Text = m_Statistics.GetResourceString("error");
+						Study.Text = m_Statistics.Res("error");
 						Study = Add(AnalysisMulti.AnovaSST);
-						Study.Text = m_Statistics.GetResourceString("total");
+						Study.Text = m_Statistics.Res("total");
 					}
-					AddTitle(m_Statistics.GetResourceString("dof"));
+					AddTitle(m_Statistics.Res("dof"));
 					{
 						Study Study;
 						Study = Add(AnalysisMulti.AnovaDFNumerator);
-						Study.Text = m_Statistics.GetResourceString("treatments");
+						Study.Text = m_Statistics.Res("treatments");
 						Study = Add(AnalysisMulti.AnovaDFDenominator);
-						Study.Text = m_Statistics.GetResourceString("error");
+						Study.Text = m_Statistics.Res("error");
 						Study = Add(AnalysisMulti.AnovaDFTotal);
-						Study.Text = m_Statistics.GetResourceString("total");
+						Study.Text = m_Statistics.Res("total");
 					}
-					AddTitle(m_Statistics.GetResourceString("ms"));
+					AddTitle(m_Statistics.Res("ms"));
 					{
 						Study Study;
 						Study = Add(AnalysisMulti.AnovaMSTR);
-						Study.Text = m_Statistics.GetResourceString("treatments");
+						Study.Text = m_Statistics.Res("treatments");
 						Study = Add(AnalysisMulti.AnovaMSE);
-						Study.Text = m_Statistics.GetResourceString("error");
+						Study.Text = m_Statistics.Res("error");
 						Study = Add(AnalysisMulti.AnovaF);
 						// The two F rows are not indented, unlike the rows above them.
 						Study.Indented = false;
@@ -181,7 +181,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 					}
 					break;
 				case StudyGroup.Spc:
-					AddTitle(m_Statistics.GetResourceString("spc"));
+					AddTitle(m_Statistics.Res("spc"));
 					Add(Analysis.Mean);
 					Add(Analysis.Sigma1);
 					Add(Analysis.Sigma2);
@@ -296,7 +296,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 		{
 			// Returns the first study with a matching key, or null when none matches.
 			foreach (Study Study in List)
-				if (Study.Id == id)
+				if (Study.ID == id)
 					return Study;
 			return null;
 		}

@@ -29,6 +29,8 @@ namespace SysaVo.ChartFX.Statistical.Server
 		internal int		cc;
 		internal int		decimals = 4;
 		internal double	value		= double.NaN;
+		internal bool			isCustom;
+		internal bool			autoCalculate = true;
 
 		//--- Init ---
 		/// <include file='Study.xml' path='docs/method[@name="Study.Study_1"]/*' />
@@ -139,12 +141,12 @@ namespace SysaVo.ChartFX.Statistical.Server
 		{
 			if (stats == null)
 				return;
-			if (stats.Trends != null) {
-				stats.Trends.Invalidate();
+			if (stats.legend != null) {
+				stats.legend.Invalidate();
 			}
 
-			if (stats.Panel != null)
-				stats.Panel.Invalidate(Rectangle.Empty);
+			if (stats.chart != null)
+				stats.chart.Invalidate(Rectangle.Empty);
 		}
 
 		//--- Operation ---		
@@ -203,14 +205,24 @@ namespace SysaVo.ChartFX.Statistical.Server
 					: 1;
 				// Layout is redone before the value is refreshed because the number of rows may
 				// have changed with cc.
-				if (stats.Trends != null)
-					stats.Trends.PerformLayout(true);
+				if (stats.legend != null)
+					stats.legend.RebuildImage(true);
 				RefreshValue();
 			}
 		}
 
 		internal virtual void RefreshValue()
 		{
+			Invalidate();
+		}
+
+		/// <summary>
+		/// Raises StudyChanged for this study and repaints.
+		/// </summary>
+		internal virtual void OnChanged()
+		{
+			if (stats != null)
+				stats.OnStudyChanged(new StudyChangedEventArgs(this));
 			Invalidate();
 		}
 
@@ -266,7 +278,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 				// Without explicit text, the label is looked up by the numeric id string and then
 				// cached. The cache is not cleared if stats changes later.
 				if (text == null && stats != null)
-					text = stats.GetString(this.id.ToString());
+					text = stats.Res(this.id.ToString());
 				return text;
 			}
 			set { 
@@ -426,9 +438,9 @@ namespace SysaVo.ChartFX.Statistical.Server
 				calcNum = -1;
 
 			if (passed == null)
-				passed = this.stats.GetString("passed");
+				passed = this.stats.Res("passed");
 			if (failed == null)
-				failed = this.stats.GetString("failed");
+				failed = this.stats.Res("failed");
 			
 			double val = this.values[calcNum + 1];
 			if (showConfidence)
@@ -485,7 +497,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 
 	/// <include file='Study.xml' path='docs/class[@name="StudyInteractive"]/*' />
 	[TypeConverter(typeof(InstanceDescriptorConverter))]
-	public abstract class StudyInteractive : Study, IPersistable, IStudyItem
+	public abstract class StudyInteractive : Study, IPersistable, IStudyItem, IStudyElement
 	{
 		internal bool visible;
 		internal bool interactive = true;
@@ -539,12 +551,12 @@ namespace SysaVo.ChartFX.Statistical.Server
 		{
 			// An active axis set on stats overrides everything. Otherwise the study's own axis is
 			// used, and -1 falls back to the series' Y axis.
-			int ax = stats.Active;
+			int ax = stats.SelectedAxis;
 			if (ax != -1)
 				return ax;
 
 			if (axis == -1)
-				return (int)stats.Chart.Series[seriesNumber].YAxis;
+				return (int)stats.chart.Series[seriesNumber].YAxis;
 
 			return axis;
 		}
@@ -577,6 +589,25 @@ namespace SysaVo.ChartFX.Statistical.Server
 					visible = value;
 				}
 			}
+		}
+
+		string IStudyElement.GetLabel(int index)
+		{
+			return Text;
+		}
+
+		bool IStudyElement.DrawLayer(IGraphicsEx graphics, Rectangle bounds, bool repaintTitle, int maxWidth, int maxHeight)
+		{
+			return false;
+		}
+
+		bool IStudyElement.DrawOverlay(IGraphicsEx graphics, Rectangle bounds, bool repaintTitle, int maxWidth, int maxHeight)
+		{
+			return false;
+		}
+
+		Color IStudyElement.Color {
+			get { return GetColor(); }
 		}
 
 		/// <include file='Study.xml' path='docs/property[@name="Study.Axis"]/*' />
@@ -703,7 +734,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 		{
 			if (this.stats != null) {
 				CreateConstants();
-				ConstantLineCollection plines = this.stats.Chart.ConstantLines;
+				ConstantLineCollection plines = this.stats.chart.ConstantLines;
 				foreach (ConstantLine line in this.constants)
 					plines.Add(line);
 			}
@@ -714,7 +745,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 			if (this.stats == null || this.constants == null)
 				return;
 
-			ConstantLineCollection plines = this.stats.Chart.ConstantLines;
+			ConstantLineCollection plines = this.stats.chart.ConstantLines;
 			foreach (ConstantLine line in this.constants) {
 				int index = plines.IndexOf(line);
 				if (index >= 0)

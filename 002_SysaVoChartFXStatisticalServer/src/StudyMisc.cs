@@ -32,9 +32,9 @@ namespace SysaVo.ChartFX.Statistical.Server
         /// The defaults passed here match the field initializers and the DefaultValue attributes
         /// and should change together with them.
         /// </summary>
-        internal override void SerializeState(Boolean saving, IPersistBase persist)
+        internal override void Serialize(Boolean saving, IPersistBase persist)
         {
-            base.SerializeState(saving, persist);
+            base.Serialize(saving, persist);
             persist.Serialize("MarkerSize", ref this.markerSize, 4);
             this.analysis = (Analysis)persist.Serialize("Analysis", this.analysis, Analysis.StandardError);
         }
@@ -51,36 +51,36 @@ namespace SysaVo.ChartFX.Statistical.Server
             Int32 point;
 			Point pixel;
 			Int32 series, lastSeries, markerSize;
-            Int32 selectedSeries = base.Owner.SelectedSeries, axisValue;
+            Int32 selectedSeries = base.stats.SelectedSeries, axisValue;
 
             // A SelectedSeries of -1 means all series; any other value draws only that series.
             if (selectedSeries == -1)
             {
                 series = 0;
-                lastSeries = base.SeriesCount - 1;
+                lastSeries = base.cc - 1;
             }
             else
             {
                 series = lastSeries = selectedSeries;
             }
-            IData d = ((IChartData)base.Owner.ChartControl).Data;
+            IData d = ((IChartData)base.stats.chart).Data;
             IDataArray values = d.Values;
             Int32 points = d.Points;
             Pen pen = base.MakePen();
 			// The cap half-width is given in screen units and converted so printed output keeps
 			// the same proportions.
-			markerSize = base.Owner.Display.XScrToPrn(this.markerSize);
+			markerSize = base.stats.displayInfo.XScrToPrn(this.markerSize);
 
             for (; series <= lastSeries; ++series)
             {
                 // A NaN FixedValue means "not set", so each series uses its own calculated spread;
                 // a set value gives every series the same spread.
-                Double deviation = Double.IsNaN(base.FixedValue) ? base.Calculators[series].Get(this.analysis) : base.FixedValue;
-                axisValue = base.Calculators[series].AxisIndex;
-                vAxis = base.Owner.Chart.Axis[base.MapAxis(axisValue)];
+                Double deviation = Double.IsNaN(base.FixedValue) ? base.calcs[series].Get(this.analysis) : base.FixedValue;
+                axisValue = base.calcs[series].AX;
+                vAxis = base.stats.chart.Axis[base.GetYAxis(axisValue)];
                 for (point = 0; point < points; ++point)
                 {
-                    pixel = base.Owner.Chart.MarkerToPixel(axisValue, point);
+                    pixel = base.stats.chart.MarkerToPixel(axisValue, point);
                     value = values[series, point];
                     // Pixel Y grows downward, so low is normally the larger pixel value.
                     low = vAxis.ValueToPixel(value - deviation);
@@ -150,9 +150,9 @@ namespace SysaVo.ChartFX.Statistical.Server
         {
         }
 
-        internal override void SerializeState(Boolean saving, IPersistBase persist)
+        internal override void Serialize(Boolean saving, IPersistBase persist)
         {
-            base.SerializeState(saving, persist);
+            base.Serialize(saving, persist);
             persist.Serialize("ScoresAxis", ref this.scoresAxisIndex, -1);
         }
 
@@ -160,22 +160,22 @@ namespace SysaVo.ChartFX.Statistical.Server
         /// Shows a second axis that labels the selected value axis in standard deviations from the
         /// series mean.
         /// </summary>
-        internal override void ApplyZScoreAxis()
+        internal override void Activate()
         {
-            if (base.Owner != null)
+            if (base.stats != null)
             {
                 // The first call takes the index one past the last existing axis, and later calls
                 // reuse it.
                 if (this.scoresAxisIndex == -1)
                 {
-                    this.scoresAxisIndex = base.Owner.Chart.Axis.Count;
+                    this.scoresAxisIndex = base.stats.chart.Axis.Count;
                 }
-                Internet.Axis scoresAxis = base.Owner.Chart.Axis[this.scoresAxisIndex];
+                Internet.Axis scoresAxis = base.stats.chart.Axis[this.scoresAxisIndex];
                 // A SelectedAxis of -1 falls back to axis 0.
-                Internet.Axis valueAxis = base.Owner.Chart.Axis[base.Owner.SelectedAxis == -1 ? 0 : base.Owner.SelectedAxis];
+                Internet.Axis valueAxis = base.stats.chart.Axis[base.stats.SelectedAxis == -1 ? 0 : base.stats.SelectedAxis];
                 scoresAxis.Gridlines = true;
                 scoresAxis.Grid.Color = Color;
-                Calculator calc = base.Calculators[this.series];
+                Calculator calc = base.calcs[this.series];
                 Double stdDev = calc.Get(Analysis.StandardDeviation);
 				// Whole-number labels at a step of 1 put one tick at each standard deviation.
 				scoresAxis.LabelsFormat.Decimals = 0;
@@ -193,12 +193,12 @@ namespace SysaVo.ChartFX.Statistical.Server
             }
         }
 
-        internal override void HideZScoreAxis()
+        internal override void Inactivate()
         {
             // Nothing to hide until an axis index has been assigned.
-            if (base.Owner != null && this.scoresAxisIndex != -1)
+            if (base.stats != null && this.scoresAxisIndex != -1)
             {
-                base.Owner.Chart.Axis[this.scoresAxisIndex].Visible = false;
+                base.stats.chart.Axis[this.scoresAxisIndex].Visible = false;
             }
         }
 
@@ -209,7 +209,7 @@ namespace SysaVo.ChartFX.Statistical.Server
             // axes untouched.
             if (base.visible)
             {
-                this.ApplyZScoreAxis();
+                this.Activate();
             }
         }
 
@@ -226,7 +226,7 @@ namespace SysaVo.ChartFX.Statistical.Server
             {
 				// An empty color means "use the owner's default", so the getter never returns
 				// Color.Empty.
-				return this.color.IsEmpty ? this.OwnerDefaultColor() : this.color;
+				return this.color.IsEmpty ? this.GetColor() : this.color;
             }
             set
             {
@@ -289,9 +289,9 @@ namespace SysaVo.ChartFX.Statistical.Server
 			base.interactive = false;
         }
 
-        internal override void SerializeState(Boolean saving, IPersistBase persist)
+        internal override void Serialize(Boolean saving, IPersistBase persist)
         {
-            base.SerializeState(saving, persist);
+            base.Serialize(saving, persist);
 			persist.Serialize("Interactive", ref this.interactive, true);
 			persist.Serialize("Visible", ref this.visible, true);
 			// Color.Empty here stands for "no explicit color", matching the getter's fallback.
@@ -303,7 +303,7 @@ namespace SysaVo.ChartFX.Statistical.Server
         {
             get
             {
-				return this.color.IsEmpty ? this.OwnerDefaultColor() : this.color;
+				return this.color.IsEmpty ? this.GetColor() : this.color;
             }
             set
             {

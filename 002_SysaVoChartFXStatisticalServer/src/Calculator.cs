@@ -19,16 +19,17 @@ namespace SysaVo.ChartFX.Statistical.Server
 		private double[] m_points = new double[0];
 		private double[] m_x = new double[0], m_y = new double[0];
 		private double m_usl = double.NaN, m_lsl = double.NaN;
-		internal bool sampleData = true;
+		/// <summary>The owner whose sampleData chooses the sample or the population formulas.</summary>
+		internal CalculatorMulti owner;
 
 		internal Calculator()
 		{
 		}
 
-		internal Calculator(IData data, int series, bool sampleData)
+		internal Calculator(CalculatorMulti owner, IData data, int series)
 		{
+			this.owner = owner;
 			m_series = series;
-			this.sampleData = sampleData;
 			m_points = new double[data.Points];
 			List<double> x = new List<double>(), y = new List<double>();
 			for (int p = 0; p < data.Points; p++)
@@ -47,7 +48,6 @@ namespace SysaVo.ChartFX.Statistical.Server
 		void IPersistable.Serialize(bool isStoring, IPersistBase p)
 		{
 			p.Serialize("Series", ref m_series, 0);
-			p.Serialize("SampleData", ref sampleData, true);
 			p.Serialize("Usl", ref m_usl, double.NaN);
 			p.Serialize("Lsl", ref m_lsl, double.NaN);
 			m_points = (double[])p.Serialize("Points", m_points, null, ObjFlags.Indexed);
@@ -83,6 +83,11 @@ namespace SysaVo.ChartFX.Statistical.Server
 			set { m_lsl = value; }
 		}
 
+		private bool Sample
+		{
+			get { return owner == null || owner.sampleData; }
+		}
+
 		/// <summary>The value of each point, NaN where the point has none.</summary>
 		internal double[] Points
 		{
@@ -100,14 +105,16 @@ namespace SysaVo.ChartFX.Statistical.Server
 		public double Get(Analysis analysis)
 		{
 			int n = m_y.Length;
+			if (n == 0 && analysis != Analysis.Count && analysis != Analysis.Sum)
+				return double.NaN;
 			switch (analysis)
 			{
 				case Analysis.Count:
 					return n;
 				case Analysis.Min:
-					return n == 0 ? double.NaN : Sorted()[0];
+					return Sorted()[0];
 				case Analysis.Max:
-					return n == 0 ? double.NaN : Sorted()[n - 1];
+					return Sorted()[n - 1];
 				case Analysis.Sum:
 					return Sum(m_y);
 				case Analysis.Mean:
@@ -117,13 +124,13 @@ namespace SysaVo.ChartFX.Statistical.Server
 				case Analysis.Mode:
 					return Mode();
 				case Analysis.Variance:
-					return Variance(m_y, sampleData);
+					return Variance(m_y, Sample);
 				case Analysis.StandardDeviation:
-					return Math.Sqrt(Variance(m_y, sampleData));
+					return Sigma();
 				case Analysis.CoefficientOfVariation:
-					return Math.Sqrt(Variance(m_y, sampleData)) / Mean(m_y);
+					return Sigma() / Mean(m_y);
 				case Analysis.StandardError:
-					return Math.Sqrt(Variance(m_y, sampleData) / n);
+					return Math.Sqrt(Variance(m_y, Sample) / n);
 				case Analysis.LowerQuartile:
 					return Quantile(0.25);
 				case Analysis.UpperQuartile:
@@ -137,7 +144,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 				case Analysis.Kurtosis:
 					return Kurtosis();
 				case Analysis.Covariance:
-					return Sxy() / (sampleData ? n - 1 : n);
+					return Sxy() / (Sample ? n - 1 : n);
 				case Analysis.PearsonCorrelationCoefficient:
 					return Sxy() / Math.Sqrt(Sxx() * Syy());
 				case Analysis.LinearRegressionM:
@@ -162,11 +169,11 @@ namespace SysaVo.ChartFX.Statistical.Server
 				case Analysis.LinearRegressionF:
 					return Ssr() / Mse();
 				case Analysis.Sigma1:
-					return Math.Sqrt(Variance(m_y, sampleData));
+					return Sigma();
 				case Analysis.Sigma2:
-					return 2 * Math.Sqrt(Variance(m_y, sampleData));
+					return 2 * Sigma();
 				case Analysis.Sigma3:
-					return 3 * Math.Sqrt(Variance(m_y, sampleData));
+					return 3 * Sigma();
 				case Analysis.Usl:
 					return m_usl;
 				case Analysis.Lsl:
@@ -176,11 +183,11 @@ namespace SysaVo.ChartFX.Statistical.Server
 				case Analysis.Cpk:
 					return Math.Min(m_usl - Mean(m_y), Mean(m_y) - m_lsl) / (3 * WithinSigma());
 				case Analysis.Pp:
-					return (m_usl - m_lsl) / (6 * Math.Sqrt(Variance(m_y, sampleData)));
+					return (m_usl - m_lsl) / (6 * Sigma());
 				case Analysis.Ppk:
-					return Math.Min(m_usl - Mean(m_y), Mean(m_y) - m_lsl) / (3 * Math.Sqrt(Variance(m_y, sampleData)));
+					return Math.Min(m_usl - Mean(m_y), Mean(m_y) - m_lsl) / (3 * Sigma());
 				case Analysis.Weco:
-					return n == 0 ? double.NaN : WecoViolations();
+					return WecoViolations();
 			}
 			// The remaining ids name a study's drawing, not a value.
 			return double.NaN;
@@ -218,7 +225,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 
 		public double CalculateZScore(double x)
 		{
-			return (x - Mean(m_y)) / Math.Sqrt(Variance(m_y, sampleData));
+			return (x - Mean(m_y)) / Sigma();
 		}
 
 		/// <summary>
@@ -269,6 +276,12 @@ namespace SysaVo.ChartFX.Statistical.Server
 			return SumOfSquares(values) / (sample ? n - 1 : n);
 		}
 
+		/// <summary>The standard deviation, by the sample or the population formula.</summary>
+		private double Sigma()
+		{
+			return Math.Sqrt(Variance(m_y, Sample));
+		}
+
 		private double[] Sorted()
 		{
 			double[] sorted = (double[])m_y.Clone();
@@ -317,20 +330,20 @@ namespace SysaVo.ChartFX.Statistical.Server
 		private double Skewness()
 		{
 			int n = m_y.Length;
-			double mean = Mean(m_y), sd = Math.Sqrt(Variance(m_y, sampleData)), sum = 0;
+			double mean = Mean(m_y), sd = Sigma(), sum = 0;
 			foreach (double v in m_y)
 				sum += Math.Pow((v - mean) / sd, 3);
-			return sampleData ? sum * n / ((n - 1.0) * (n - 2.0)) : sum / n;
+			return Sample ? sum * n / ((n - 1.0) * (n - 2.0)) : sum / n;
 		}
 
 		/// <summary>Sample: the excess kurtosis of the usual unbiased formula; population: mean of z^4 - 3.</summary>
 		private double Kurtosis()
 		{
 			double n = m_y.Length;
-			double mean = Mean(m_y), sd = Math.Sqrt(Variance(m_y, sampleData)), sum = 0;
+			double mean = Mean(m_y), sd = Sigma(), sum = 0;
 			foreach (double v in m_y)
 				sum += Math.Pow((v - mean) / sd, 4);
-			if (!sampleData)
+			if (!Sample)
 				return sum / n - 3;
 			return n * (n + 1) / ((n - 1) * (n - 2) * (n - 3)) * sum - 3 * (n - 1) * (n - 1) / ((n - 2) * (n - 3));
 		}
@@ -382,7 +395,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 		/// </summary>
 		private int WecoViolations()
 		{
-			double mean = Mean(m_y), sd = Math.Sqrt(Variance(m_y, sampleData));
+			double mean = Mean(m_y), sd = Sigma();
 			int violations = 0;
 			for (int i = 0; i < m_y.Length; i++)
 			{

@@ -45,7 +45,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 			{
 				if (ignoredSeries != null && Array.IndexOf(ignoredSeries, s) >= 0)
 					continue;
-				Calculator calc = new Calculator(data, s, sampleData);
+				Calculator calc = new Calculator(this, data, s);
 				foreach (Calculator old in m_calcs)
 				{
 					if (old.AX == s)
@@ -65,7 +65,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 			ignoredSeries = (int[])p.Serialize("IgnoredSeries", ignoredSeries, null, ObjFlags.Indexed);
 			m_calcs = (Calculator[])p.Serialize("Calculators", m_calcs, null, ObjFlags.Collection);
 			foreach (Calculator calc in m_calcs)
-				calc.sampleData = sampleData;
+				calc.owner = this;
 		}
 
 		#region AnalysisMulti

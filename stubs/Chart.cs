@@ -52,6 +52,14 @@ namespace SysaVo.ChartFX
 	{
 	}
 
+	/// <summary>A band across the plot area between two values of an axis; infinite ends reach its edges.</summary>
+	public class Stripe
+	{
+		public double From, To;
+		public Color Color;
+		public AxisItem Axis;
+	}
+
 	public class SeriesAttributes
 	{
 		public AxisItem YAxis;
@@ -199,6 +207,7 @@ namespace SysaVo.ChartFX
 		public readonly CommandBar Commands = new CommandBar();
 		public readonly Base.ToolBar ToolBarObj = new Base.ToolBar();
 		public readonly ConstantLineCollection ConstantLines = new ConstantLineCollection();
+		public readonly Collection<Stripe> Stripes = new Collection<Stripe>();
 		public readonly GrowingList<Axis> Axis = new GrowingList<Axis>();
 		public readonly Axis AxisX = new Axis();
 		public readonly GrowingList<SeriesAttributes> Series = new GrowingList<SeriesAttributes>();
@@ -330,6 +339,14 @@ namespace SysaVo.ChartFX
 			Layout(data, plot);
 			g.DrawRectangle(Pens.Gray, plot);
 
+			foreach (Stripe stripe in Stripes) {
+				Axis axis = Axis[(int)stripe.Axis];
+				int y1 = axis.ValueToPixel(Math.Max(axis.Min, Math.Min(axis.Max, stripe.From)));
+				int y2 = axis.ValueToPixel(Math.Max(axis.Min, Math.Min(axis.Max, stripe.To)));
+				using (Brush brush = new SolidBrush(stripe.Color))
+					g.FillRectangle(brush, plot.Left, Math.Min(y1, y2), plot.Width, Math.Abs(y2 - y1));
+			}
+
 			foreach (IPaintX ext in Extensions.All<IPaintX>())
 				ext.PaintBefore(gx, plot, false, 0, 0);
 
@@ -370,11 +387,32 @@ namespace SysaVo.ChartFX
 				}
 			}
 
+			for (int i = 1; i < Axis.Count; i++)
+				if (Axis[i].Visible)
+					PaintSecondaryAxis(g, Axis[i], plot);
+
 			foreach (IPaintX ext in Extensions.All<IPaintX>())
 				ext.PaintAfter(gx, plot, false, 0, 0);
 
 			foreach (KeyValuePair<IBarImpl, Rectangle> bar in placed)
 				bar.Key.Paint(g, bar.Value);
+		}
+
+		/// <summary>An axis at the right of the plot area, with a label (and a grid line when set) at each step.</summary>
+		private static void PaintSecondaryAxis(Graphics g, Axis axis, Rectangle plot)
+		{
+			g.DrawLine(Pens.Black, plot.Right, plot.Top, plot.Right, plot.Bottom);
+			if (!(axis.Step > 0) || !((axis.Max - axis.Min) / axis.Step < 1000))
+				return;
+			using (Font font = new Font(FontFamily.GenericSansSerif, 7))
+			using (Pen grid = new Pen(axis.Grid.Color)) {
+				for (double v = Math.Ceiling(axis.Min / axis.Step) * axis.Step; v <= axis.Max; v += axis.Step) {
+					int y = axis.ValueToPixel(v);
+					if (axis.Gridlines)
+						g.DrawLine(grid, plot.Left, y, plot.Right, y);
+					g.DrawString(axis.LabelsFormat.FormatNumber(v), font, Brushes.Black, plot.Right + 2, y - 6);
+				}
+			}
 		}
 
 		/// <summary>Scales axis 0 and the X axis to the data and lays all axes on the plot area.</summary>

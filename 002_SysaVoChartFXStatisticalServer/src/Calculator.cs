@@ -94,6 +94,12 @@ namespace SysaVo.ChartFX.Statistical.Server
 			get { return m_points; }
 		}
 
+		/// <summary>The X value of each of Values.</summary>
+		internal double[] XValues
+		{
+			get { return m_x; }
+		}
+
 		internal double[] Values
 		{
 			get { return m_y; }

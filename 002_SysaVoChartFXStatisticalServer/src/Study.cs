@@ -191,6 +191,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 		internal virtual void Detach() 
 		{
 			Invalidate();
+			this.stats = null;
 		}
 
 		internal virtual void Refresh()

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 
 using SysaVo.ChartFX.Base;
+using SysaVo.ChartFX.Internet.Server;
 
 namespace SysaVo.ChartFX.Statistical.Server
 {
@@ -48,6 +49,42 @@ namespace SysaVo.ChartFX.Statistical.Server
 			Pen pen = ChartUtilities.CreatePen(Color, lineWidth);
 			pen.DashStyle = lineStyle;
 			return pen;
+		}
+
+		/// <summary>
+		/// The calculators drawn: all, or only SelectedSeries when one is selected.
+		/// </summary>
+		internal Calculator[] Drawn()
+		{
+			int selected = stats.SelectedSeries;
+			if (selected >= 0)
+				return selected < calcs.Count ? new Calculator[] { calcs[selected] } : new Calculator[0];
+			Calculator[] drawn = new Calculator[calcs.Count];
+			for (int i = 0; i < drawn.Length; i++)
+				drawn[i] = calcs[i];
+			return drawn;
+		}
+
+		/// <summary>
+		/// Draws, clipped to rec, the segments between the consecutive points that have a finite
+		/// value, on the Y axis of the given series.
+		/// </summary>
+		internal void DrawPolyline(IGraphicsEx g, Rectangle rec, int series, double[] x, double[] y)
+		{
+			Axis axisX = stats.chart.AxisX, axisY = stats.chart.Axis[GetYAxis(series)];
+			using (Pen pen = MakePen())
+			using (Region clip = new Region(rec)) {
+				g.Clip = clip;
+				for (int i = 1; i < x.Length; i++)
+					if (IsFinite(y[i - 1]) && IsFinite(y[i]))
+						g.DrawLine(pen, axisX.ValueToPixel(x[i - 1]), axisY.ValueToPixel(y[i - 1]), axisX.ValueToPixel(x[i]), axisY.ValueToPixel(y[i]));
+				g.Clip = null;
+			}
+		}
+
+		private static bool IsFinite(double v)
+		{
+			return !double.IsNaN(v) && !double.IsInfinity(v);
 		}
 
 		internal abstract bool Draw(IGraphicsEx g, Rectangle rec, bool repaintTitle, int maxWidth, int maxHeight);

@@ -57,6 +57,29 @@ namespace SysaVo.ChartFX.Statistical.Server
 				Study.Attach(m_Statistics);
 		}
 		
+		// The owner is refreshed once the list has changed, so that what depends on the number of
+		// studies (the legend command, the legend rows) sees the new list.
+		protected override void OnInsertComplete(int index, Object value)
+		{
+			base.OnInsertComplete(index, value);
+			if (m_Statistics != null)
+				m_Statistics.Refresh();
+		}
+
+		protected override void OnRemoveComplete(int index, Object value)
+		{
+			base.OnRemoveComplete(index, value);
+			if (m_Statistics != null)
+				m_Statistics.Refresh();
+		}
+
+		protected override void OnClearComplete()
+		{
+			base.OnClearComplete();
+			if (m_Statistics != null)
+				m_Statistics.Refresh();
+		}
+
 		protected override void OnRemove(int index, Object value)
 		{
 			// Studies are unlinked while they are still in the list; base.OnRemove runs only

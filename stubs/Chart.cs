@@ -433,7 +433,14 @@ namespace SysaVo.ChartFX
 					xMin = Math.Min(xMin, data.XValues[0, p]);
 					xMax = Math.Max(xMax, data.XValues[0, p]);
 				}
+				// Half the distance between neighbouring points is left at each end, as 0.5 is
+				// without X values.
+				ScaleInfo.m_xStep = data.Points > 1 ? (xMax - xMin) / (data.Points - 1) : 1;
+				xMin -= ScaleInfo.m_xStep / 2;
+				xMax += ScaleInfo.m_xStep / 2;
 			}
+			else
+				ScaleInfo.m_xStep = 1;
 			Axis[0].Min = min;
 			Axis[0].Max = max == min ? min + 1 : max;
 			AxisX.Min = xMin;

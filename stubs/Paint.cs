@@ -57,6 +57,8 @@ namespace SysaVo.ChartFX.Base
 		public int m_nVisibleSeries;
 		public int m_nNumMark;
 		public bool m_bUseXData;
+		/// <summary>The X distance between neighbouring points: the width a bar may take.</summary>
+		public double m_xStep = 1;
 
 		public Color GetSeriesColor(int index)
 		{
@@ -149,7 +151,8 @@ namespace SysaVo.ChartFX.Base
 			Color color = pm.m_attributesThis.m_clrFore;
 			switch (m_gallery) {
 			case Gallery.Bar:
-				int width = Math.Max(2, Math.Abs(pm.m_axisX.ValueToPixel(pm.m_xValue + 0.5) - pm.m_axisX.ValueToPixel(pm.m_xValue - 0.5)) - 2);
+				double half = pm.m_scaleInfo.m_xStep / 2;
+				int width = Math.Max(2, Math.Abs(pm.m_axisX.ValueToPixel(pm.m_xValue + half) - pm.m_axisX.ValueToPixel(pm.m_xValue - half)) - 2);
 				using (Brush brush = new SolidBrush(color))
 					pm.m_gx.FillRectangle(brush, x - width / 2, Math.Min(y, pm.m_xyZero), width, Math.Abs(pm.m_xyZero - y));
 				break;

@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 using System.Drawing;
 
 using SysaVo.ChartFX.Base;
@@ -7,72 +6,95 @@ using SysaVo.ChartFX.Base;
 namespace SysaVo.ChartFX.Statistical.Server
 {
 	/// <summary>
-	/// Per series: whiskers, quartile box, median and outliers.
+	/// A box per series: the whiskers reach the lowest and highest values within 1.5 IQR of the
+	/// quartile box, the median crosses the box, and the values beyond the whiskers are outliers.
+	/// The converted data has a series per BoxPlotSeries and a point per calculator; OutLiers
+	/// holds the outlier farthest from the median, NaN when there is none.
 	/// </summary>
-	[TypeConverter(typeof(ExpandableObjectConverter))]
-	public sealed class BoxPlot : IGalleryTypeEx, IGalleryType, IPersistable
+	public sealed class BoxPlot : StatisticalGallery, IGalleryType
 	{
-		internal Statistics m_statistics;
-
-		internal void Attach(Statistics statistics)
+		public BoxPlot()
 		{
-			m_statistics = statistics;
+			m_eGallery			= Galleries.Gallery.BoxPlot;
 		}
 
-		void IPersistable.Serialize(bool isStoring, IPersistBase p)
+		internal override double[][] Convert(IData data, out double[] xValues)
 		{
-			throw new NotImplementedException();
+			xValues				= null;
+			CalculatorMulti calcs = m_statistics.Calculators;
+			if (calcs.Count == 0)
+				return null;
+
+			double[][] series	= new double[6][];
+			for (int s = 0; s < series.Length; s++)
+				series[s]		= new double[calcs.Count];
+			for (int c = 0; c < calcs.Count; c++)
+			{
+				double[] box	= Box(calcs[c]);
+				for (int s = 0; s < series.Length; s++)
+					series[s][c] = box[s];
+			}
+			return series;
 		}
 
-		#region IGalleryType Members
+		/// <summary>The values of one calculator in BoxPlotSeries order.</summary>
+		private static double[] Box(Calculator calc)
+		{
+			double lq			= calc.Get(Analysis.LowerQuartile),
+				uq				= calc.Get(Analysis.UpperQuartile),
+				median			= calc.Get(Analysis.Median),
+				iqr				= uq - lq,
+				low				= double.NaN, high = double.NaN, outlier = double.NaN;
+			foreach (double v in calc.Values)
+			{
+				if (v < lq - 1.5 * iqr || v > uq + 1.5 * iqr)
+				{
+					if (double.IsNaN(outlier) || Math.Abs(v - median) > Math.Abs(outlier - median))
+						outlier	= v;
+				}
+				else
+				{
+					low			= double.IsNaN(low) ? v : Math.Min(low, v);
+					high		= double.IsNaN(high) ? v : Math.Max(high, v);
+				}
+			}
+			return new double[] { low, lq, median, uq, high, outlier };
+		}
 
+		/// <summary>Draws the whole box of a point with the first series; the others draw nothing.</summary>
 		void IGalleryType.Paint(int gallery, PaintMarkBase pm, out int threeD, out int point)
 		{
-			throw new NotImplementedException();
-		}
+			threeD				= 0;
+			point				= 1;
+			if (pm.m_bDetecting || pm.m_nCurSer != 0 || pm.m_nCurVal >= m_statistics.Calculators.Count)
+				return;
 
-		GalleryProp IGalleryType.GetProperties(int gallery)
-		{
-			throw new NotImplementedException();
+			Calculator calc		= m_statistics.Calculators[pm.m_nCurVal];
+			double[] box		= Box(calc);
+			int x				= pm.m_axisX.ValueToPixel(pm.m_xValue),
+				half			= Math.Max(2, Math.Abs(pm.m_axisX.ValueToPixel(pm.m_xValue + 0.3) - x)),
+				lowBox			= pm.m_axis.ValueToPixel(box[(int)BoxPlotSeries.LowBox]),
+				highBox			= pm.m_axis.ValueToPixel(box[(int)BoxPlotSeries.HighBox]),
+				median			= pm.m_axis.ValueToPixel(box[(int)BoxPlotSeries.Median]);
+			Color color			= pm.m_attributesThis.m_clrFore;
+			using (Brush brush = new SolidBrush(color))
+			using (Pen pen = new Pen(Color.Black, 1))
+			using (Pen thick = new Pen(Color.Black, 3))
+			{
+				pm.m_gx.DrawLine(pen, x, pm.m_axis.ValueToPixel(box[(int)BoxPlotSeries.LowWhisker]), x, lowBox);
+				pm.m_gx.DrawLine(pen, x, highBox, x, pm.m_axis.ValueToPixel(box[(int)BoxPlotSeries.HighWhisker]));
+				pm.m_gx.FillRectangle(brush, x - half, highBox, 2 * half, lowBox - highBox);
+				pm.m_gx.DrawRectangle(pen, x - half, highBox, 2 * half, lowBox - highBox);
+				pm.m_gx.DrawLine(thick, x - half, median, x + half, median);
+				foreach (double v in calc.Values)
+				{
+					if (v < box[(int)BoxPlotSeries.LowWhisker] || v > box[(int)BoxPlotSeries.HighWhisker])
+					{
+						int y	= pm.m_axis.ValueToPixel(v);
+						pm.m_gx.DrawRectangle(pen, x - 3, y - 3, 6, 6);
+					}
+				}
+			}
 		}
-
-		object IGalleryType.GetAttr(int gallery, GalleryAttribute attr, int attrFlag, PaintMarkBase pm)
-		{
-			throw new NotImplementedException();
-		}
-
-		void IGalleryType.Reset()
-		{
-			throw new NotImplementedException();
-		}
-
-		int IGalleryType.GetNumSeries(int gallery)
-		{
-			throw new NotImplementedException();
-		}
-		#endregion
-
-		#region IGalleryTypeEx Members
-
-		void IGalleryTypeEx.Activate(int mouse, bool value, int index, IChartData chartData)
-		{
-			throw new NotImplementedException();
-		}
-
-		bool IGalleryTypeEx.CanActivate(int mouse, int gallery)
-		{
-			throw new NotImplementedException();
-		}
-
-		bool IGalleryTypeEx.ConvertData(int gallery, COD cod)
-		{
-			throw new NotImplementedException();
-		}
-
-		bool IGalleryTypeEx.ScaleResize(int gallery, IGraphicsEx graphics, ref Rectangle rect, bool resize)
-		{
-			throw new NotImplementedException();
-		}
-		#endregion
 	}
 }

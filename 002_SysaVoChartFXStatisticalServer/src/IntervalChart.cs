@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using System.Drawing;
 
 using SysaVo.ChartFX.Base;
 using SysaVo.ChartFX.Internet.Server;
@@ -9,98 +8,71 @@ namespace SysaVo.ChartFX.Statistical.Server
 {
 	/// <summary>
 	/// Base of the galleries that split the first calculator's range into m_numIntervals intervals
-	/// and show the frequency of each.
+	/// and show the frequency of each at its centre (the Ogive: the cumulative frequency).
 	/// </summary>
-	[TypeConverter(typeof(ExpandableObjectConverter))]
-	public abstract class IntervalChart : IGalleryTypeEx, IGalleryType, IPersistable
+	public abstract class IntervalChart : StatisticalGallery
 	{
-		internal Statistics				m_statistics;
+		private const int DefaultIntervals = 20;
+
 		internal IGalleryType			m_baseGallery;
-		internal Galleries.Gallery		m_eGallery;
-		internal int					m_numIntervals = 20;
+		internal int					m_numIntervals = DefaultIntervals;
 		internal double					m_baseLeft, m_baseRight, m_histInterval;
 		internal Axis					m_axisX;
 		internal bool					m_3D;
 
-		protected internal virtual void Attach(Statistics statistics)
+		protected internal override void Attach(Statistics statistics)
 		{
-			m_statistics		= statistics;
+			base.Attach(statistics);
 			m_axisX				= statistics.chart.AxisX;
 		}
 
-		internal void Reset()
+		internal override void Reset()
 		{
-			throw new NotImplementedException();
+			m_numIntervals		= DefaultIntervals;
+			Invalidate();
 		}
 
-		internal void Serialize(bool isStoring, IPersistBase stream)
+		internal override void Serialize(bool isStoring, IPersistBase stream)
 		{
-			throw new NotImplementedException();
-		}
-
-		void IPersistable.Serialize(bool isStoring, IPersistBase stream)
-		{
-			Serialize(isStoring, stream);
+			stream.Serialize("Intervals", ref m_numIntervals, DefaultIntervals);
 		}
 
 		protected virtual void UpdateLimits()
 		{
 		}
 
-		internal void Invalidate()
+		/// <summary>
+		/// A value on the right edge of an interval falls in the next one, the highest value in
+		/// the last; a series of one repeated value puts all of it in the first.
+		/// </summary>
+		internal override double[][] Convert(IData data, out double[] xValues)
 		{
-			throw new NotImplementedException();
+			xValues				= null;
+			CalculatorMulti calcs = m_statistics.Calculators;
+			if (calcs.Count == 0 || calcs[0].Count == 0)
+				return null;
+
+			Calculator calc		= calcs[0];
+			m_baseLeft			= calc.Get(Analysis.Min);
+			m_baseRight			= calc.Get(Analysis.Max);
+			m_histInterval		= (m_baseRight - m_baseLeft) / m_numIntervals;
+
+			double[] freq		= new double[m_numIntervals];
+			foreach (double v in calc.Values)
+			{
+				int i			= m_histInterval == 0 ? 0 : (int)Math.Floor((v - m_baseLeft) / m_histInterval);
+				freq[Math.Min(i, m_numIntervals - 1)]++;
+			}
+
+			xValues				= new double[m_numIntervals];
+			for (int i = 0; i < m_numIntervals; i++)
+			{
+				xValues[i]		= m_baseLeft + (i + 0.5) * m_histInterval;
+				if (m_eGallery == Galleries.Gallery.Ogive && i > 0)
+					freq[i]		+= freq[i - 1];
+			}
+			UpdateLimits();
+			return new double[][] { freq };
 		}
-
-		#region IGalleryType Members
-
-		void IGalleryType.Paint(int gallery, PaintMarkBase pm, out int threeD, out int point)
-		{
-			throw new NotImplementedException();
-		}
-
-		GalleryProp IGalleryType.GetProperties(int gallery)
-		{
-			throw new NotImplementedException();
-		}
-
-		object IGalleryType.GetAttr(int gallery, GalleryAttribute attr, int attrFlag, PaintMarkBase pm)
-		{
-			throw new NotImplementedException();
-		}
-
-		void IGalleryType.Reset()
-		{
-			Reset();
-		}
-
-		int IGalleryType.GetNumSeries(int gallery)
-		{
-			return 1;
-		}
-		#endregion
-
-		#region IGalleryTypeEx Members
-
-		void IGalleryTypeEx.Activate(int mouse, bool value, int index, IChartData chartData)
-		{
-			throw new NotImplementedException();
-		}
-
-		bool IGalleryTypeEx.CanActivate(int mouse, int gallery)
-		{
-			return true;
-		}
-
-		bool IGalleryTypeEx.ConvertData(int gallery, COD cod)
-		{
-			throw new NotImplementedException();
-		}
-
-		bool IGalleryTypeEx.ScaleResize(int gallery, IGraphicsEx graphics, ref Rectangle rect, bool resize)
-		{
-			return false;
-		}
-		#endregion
 	}
 }

@@ -16,14 +16,21 @@ namespace SysaVo.ChartFX.Statistical.Tests
 			return chart;
 		}
 
-		internal static Statistics Attach(Chart chart)
+		/// <summary>
+		/// Attaches a new Statistics, or one read from a copied chart, which holds its galleries
+		/// already.
+		/// </summary>
+		internal static Statistics Attach(Chart chart, Statistics copy = null)
 		{
-			Statistics stats = new Statistics();
+			Statistics stats = copy ?? new Statistics();
+			if (copy != null)
+				stats.Gallery.Attach(chart.Extensions);
 			((IRequiresDisplayInfo)stats).SetDisplayInfo(chart);
 			chart.Extensions.Register(stats);
 			stats.AttachLicensed(chart);
 			((IExtensionX)stats).InitializeCommands(chart.Commands);
-			stats.Gallery.Attach(chart.Extensions);
+			if (copy == null)
+				stats.Gallery.Attach(chart.Extensions);
 			return stats;
 		}
 	}

@@ -99,6 +99,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 
 		void IPersistable.Serialize(bool isStoring, IPersistBase p)
 		{
+			p.Serialize("Visible", ref m_visible, false);
 			p.Serialize("ShowValues", ref m_showValues, true);
 			m_docked = (Docked)p.Serialize("Docked", (Enum)m_docked, Docked.Right);
 		}

@@ -648,9 +648,9 @@ namespace SysaVo.ChartFX.Statistical.Server
 		public StudyConstant(StudyType studyType, int id) : base(studyType, id) {
 		}
 
-		internal override void Serialize(bool read, IPersistBase p)
+		internal override void Serialize(bool isStoring, IPersistBase p)
 		{
-			base.Serialize(read, p);
+			base.Serialize(isStoring, p);
 			p.Serialize("Color", ref color, Color.Empty);
 			// The default stored for the width is 2, while the field starts at 1.
 			p.Serialize("LineWidth", ref lineWidth, 2);
@@ -659,8 +659,8 @@ namespace SysaVo.ChartFX.Statistical.Server
 			p.Serialize("ShowLabel", ref showLabel, false);
 			constants = (ConstantLine[])p.Serialize(null, constants, null, ObjFlags.Collection);
 			// After a write, the next Refresh skips removing and re-adding lines; after a read it
-			// does not skip them.
-			suppressScale = !read;
+			// does not skip them, so that the lines read reach the chart.
+			suppressScale = isStoring;
 		}
 
 		private ConstantLine CreateLine(int c)

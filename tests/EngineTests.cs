@@ -15,18 +15,9 @@ namespace SysaVo.ChartFX.Statistical.Tests
 		private static readonly double[] B = { 3, 5, 6, 7, 7, 8, 9, 11 };
 		private static readonly double[] C = { 1, 3, 2, 4, 3, 5, double.NaN, double.NaN };
 
-		private static double[,] Rows(params double[][] series)
-		{
-			double[,] values = new double[series.Length, series[0].Length];
-			for (int s = 0; s < series.Length; s++)
-				for (int p = 0; p < series[s].Length; p++)
-					values[s, p] = series[s][p];
-			return values;
-		}
-
 		private static Statistics Attach(params double[][] series)
 		{
-			return Host.Attach(Host.NewChart(Rows(series)));
+			return Host.Attach(Host.NewChart(Host.Rows(series)));
 		}
 
 		[Fact]
@@ -91,7 +82,7 @@ namespace SysaVo.ChartFX.Statistical.Tests
 
 			// X values 2, 4, ..., 16 halve the slope.
 			double[] x = { 2, 4, 6, 8, 10, 12, 14, 16 };
-			Calculator cx = Host.Attach(Host.NewChart(Rows(A), x)).Calculators[0];
+			Calculator cx = Host.Attach(Host.NewChart(Host.Rows(A), x)).Calculators[0];
 			Assert.Equal(m / 2, cx.Get(Analysis.LinearRegressionM), 10);
 		}
 
@@ -219,19 +210,19 @@ namespace SysaVo.ChartFX.Statistical.Tests
 		[Fact]
 		public void RecalculationKeepsLimitsAndRaisesDataChangedButNotWhenFrozen()
 		{
-			Chart chart = Host.NewChart(Rows(A));
+			Chart chart = Host.NewChart(Host.Rows(A));
 			Statistics stats = Host.Attach(chart);
 			int changes = 0;
 			stats.DataChanged += (s, e) => changes++;
 			stats.Calculators[0].Usl = 10;
 
-			chart.SetValues(Rows(B), null);
+			chart.SetValues(Host.Rows(B), null);
 			Assert.Equal(7, stats.Calculators[0].Get(Analysis.Mean));
 			Assert.Equal(10, stats.Calculators[0].Usl);
 			Assert.Equal(1, changes);
 
 			stats.Freeze = true;
-			chart.SetValues(Rows(A), null);
+			chart.SetValues(Host.Rows(A), null);
 			Assert.Equal(7, stats.Calculators[0].Get(Analysis.Mean));
 			stats.Freeze = false;
 			Assert.Equal(5, stats.Calculators[0].Get(Analysis.Mean));
@@ -240,14 +231,14 @@ namespace SysaVo.ChartFX.Statistical.Tests
 		[Fact]
 		public void SavedStateLoadsBackFrozen()
 		{
-			Chart chart = Host.NewChart(Rows(A, B));
+			Chart chart = Host.NewChart(Host.Rows(A, B));
 			Statistics stats = Host.Attach(chart);
 			stats.SampleData = false;
 			stats.Calculators[1].Lsl = 1;
 			MemoryStream stream = new MemoryStream();
 			stats.SaveState(stream);
 
-			chart.SetValues(Rows(C), null);
+			chart.SetValues(Host.Rows(C), null);
 			stream.Position = 0;
 			stats.LoadState(stream);
 

@@ -20,11 +20,7 @@ namespace SysaVo.ChartFX.Statistical.Tests
 
 		private static Statistics Show(Galleries.Gallery gallery, out Chart chart, params double[][] series)
 		{
-			double[,] values = new double[series.Length, series[0].Length];
-			for (int s = 0; s < series.Length; s++)
-				for (int p = 0; p < series[s].Length; p++)
-					values[s, p] = series[s][p];
-			chart = Host.NewChart(values);
+			chart = Host.NewChart(Host.Rows(series));
 			Statistics stats = Host.Attach(chart);
 			stats.Gallery.Current = gallery;
 			return stats;
@@ -34,14 +30,6 @@ namespace SysaVo.ChartFX.Statistical.Tests
 		{
 			IData data = chart.Data;
 			return Enumerable.Range(0, data.Points).Select(p => data.Values[s, p]).ToArray();
-		}
-
-		private static Bitmap Paint(Chart chart)
-		{
-			Bitmap bmp = new Bitmap(400, 300);
-			using (Graphics g = Graphics.FromImage(bmp))
-				chart.PaintChart(g, new Rectangle(0, 0, 400, 300));
-			return bmp;
 		}
 
 		/// <summary>Whether the pixel at x, y or one beside it has the colour.</summary>
@@ -72,20 +60,20 @@ namespace SysaVo.ChartFX.Statistical.Tests
 			Assert.Same(stats.Gallery.Histogram, chart.GalleryObj);
 			AssertEqual(freq, Series(chart, 0));
 			Assert.Equal(2 + 5.5 * 0.35, chart.Data.XValues[0, 5], 10);
-			Bitmap bmp = Paint(chart);
+			Bitmap bmp = Host.Paint(chart);
 			AssertNear(bmp, Color.RoyalBlue, chart.AxisX.ValueToPixel(2 + 5.5 * 0.35), chart.Axis[0].ValueToPixel(1));
 			Assert.Equal(new[] { "Histogram" }, ((IGalleryType)stats.Gallery.Histogram).GetAttr(0, GalleryAttribute.AttrGalleryName, 0, null));
 			Assert.NotNull(((IGalleryType)stats.Gallery.Histogram).GetAttr(0, GalleryAttribute.AttrUseType, 0, null));
 
 			stats.Gallery.Current = Galleries.Gallery.FrequencyPolygon;
 			AssertEqual(freq, Series(chart, 0));
-			bmp = Paint(chart);
+			bmp = Host.Paint(chart);
 			AssertNear(bmp, Color.RoyalBlue, chart.AxisX.ValueToPixel(2 + 5.5 * 0.35), chart.Axis[0].ValueToPixel(3));
 
 			stats.Gallery.Current = Galleries.Gallery.Ogive;
 			double[] cumulative = Series(chart, 0);
 			Assert.Equal(new double[] { 1, 1, 4, 4, 6, 7, 7, 8 }, new[] { 0, 4, 5, 7, 8, 14, 18, 19 }.Select(i => cumulative[i]));
-			bmp = Paint(chart);
+			bmp = Host.Paint(chart);
 			AssertNear(bmp, Color.RoyalBlue, chart.AxisX.ValueToPixel(2 + 8.5 * 0.35), chart.Axis[0].ValueToPixel(6));
 
 			stats.Gallery.Current = Galleries.Gallery.None;
@@ -98,7 +86,7 @@ namespace SysaVo.ChartFX.Statistical.Tests
 			Chart chart;
 			Statistics stats = Show(Galleries.Gallery.Histogram, out chart, A);
 			Histogram histogram = stats.Gallery.Histogram;
-			Paint(chart);
+			Host.Paint(chart);
 			int y = chart.Axis[0].ValueToPixel(1);
 
 			Assert.True(((IMouseX)histogram).MouseDown(new MouseEventArgs(MouseButtons.Left, 1, chart.AxisX.ValueToPixel(2), y, 0)));
@@ -119,7 +107,7 @@ namespace SysaVo.ChartFX.Statistical.Tests
 			Statistics stats = Show(Galleries.Gallery.Histogram, out chart, new double[] { 5, 5, 5, 5 });
 
 			Assert.Equal(4, Series(chart, 0)[0]);
-			Paint(chart);
+			Host.Paint(chart);
 		}
 
 		[Fact]
@@ -133,7 +121,7 @@ namespace SysaVo.ChartFX.Statistical.Tests
 			double[][] expected = { new double[] { 2, 3 }, new double[] { 4, 5.75 }, new double[] { 4.5, 7 }, new double[] { 5.5, 8.25 }, new double[] { 7, 11 }, new double[] { 9, double.NaN } };
 			for (int s = 0; s < 6; s++)
 				AssertEqual(expected[s], Series(chart, s));
-			Bitmap bmp = Paint(chart);
+			Bitmap bmp = Host.Paint(chart);
 			AssertNear(bmp, Color.RoyalBlue, chart.AxisX.ValueToPixel(1), chart.Axis[0].ValueToPixel(5.2));
 			AssertNear(bmp, Color.Black, chart.AxisX.ValueToPixel(1), chart.Axis[0].ValueToPixel(4.5));
 		}
@@ -149,14 +137,14 @@ namespace SysaVo.ChartFX.Statistical.Tests
 			Assert.Equal(6, Series(chart, 1)[0], 10);
 			Assert.Equal(6 + 1.880 * 2, Series(chart, 2)[0], 10);
 			Assert.Equal(6 - 1.880 * 2, Series(chart, 3)[7], 10);
-			AssertNear(Paint(chart), Color.RoyalBlue, chart.AxisX.ValueToPixel(2), chart.Axis[0].ValueToPixel(4.5));
+			AssertNear(Host.Paint(chart), Color.RoyalBlue, chart.AxisX.ValueToPixel(2), chart.Axis[0].ValueToPixel(4.5));
 
 			stats.Gallery.Current = Galleries.Gallery.RChart;
 			AssertEqual(new double[] { 1, 1, 2, 3, 2, 3, 2, 2 }, Series(chart, 0));
 			Assert.Equal(2, Series(chart, 1)[0], 10);
 			Assert.Equal(3.267 * 2, Series(chart, 2)[0], 10);
 			Assert.Equal(0, Series(chart, 3)[0], 10);
-			AssertNear(Paint(chart), Color.RoyalBlue, chart.AxisX.ValueToPixel(4), chart.Axis[0].ValueToPixel(3));
+			AssertNear(Host.Paint(chart), Color.RoyalBlue, chart.AxisX.ValueToPixel(4), chart.Axis[0].ValueToPixel(3));
 		}
 
 		[Fact]
@@ -171,13 +159,13 @@ namespace SysaVo.ChartFX.Statistical.Tests
 			Assert.Equal(0.04 + 3 * Math.Sqrt(0.04 * 0.96 / 50), Series(chart, 2)[0], 10);
 			Assert.Equal(0.04 + 3 * Math.Sqrt(0.04 * 0.96 / 100), Series(chart, 2)[2], 10);
 			Assert.Equal(0, Series(chart, 3)[2], 10);
-			AssertNear(Paint(chart), Color.RoyalBlue, chart.AxisX.ValueToPixel(2), chart.Axis[0].ValueToPixel(0.08));
+			AssertNear(Host.Paint(chart), Color.RoyalBlue, chart.AxisX.ValueToPixel(2), chart.Axis[0].ValueToPixel(0.08));
 
 			stats.Gallery.Current = Galleries.Gallery.NPChart;
 			AssertEqual(new double[] { 2, 4, 3, 1 }, Series(chart, 0));
 			Assert.Equal(2.5, Series(chart, 1)[0], 10);
 			Assert.Equal(2.5 + 3 * Math.Sqrt(2.4), Series(chart, 2)[3], 10);
-			AssertNear(Paint(chart), Color.RoyalBlue, chart.AxisX.ValueToPixel(2), chart.Axis[0].ValueToPixel(4));
+			AssertNear(Host.Paint(chart), Color.RoyalBlue, chart.AxisX.ValueToPixel(2), chart.Axis[0].ValueToPixel(4));
 		}
 
 		[Fact]
@@ -188,7 +176,7 @@ namespace SysaVo.ChartFX.Statistical.Tests
 			chart.GalleryObj = stats.Gallery.Regression;
 
 			Assert.Equal(Galleries.Gallery.Regression, stats.Gallery.Current);
-			Bitmap bmp = Paint(chart);
+			Bitmap bmp = Host.Paint(chart);
 			double m = 34.0 / 42;
 			AssertNear(bmp, Color.Black, chart.AxisX.ValueToPixel(3), chart.Axis[0].ValueToPixel(5 + m * (3 - 4.5)));
 			AssertNear(bmp, Color.RoyalBlue, chart.AxisX.ValueToPixel(8), chart.Axis[0].ValueToPixel(9));

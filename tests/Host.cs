@@ -1,3 +1,4 @@
+using System.Drawing;
 using SysaVo.ChartFX.Base;
 using SysaVo.ChartFX.Statistical.Server;
 
@@ -9,6 +10,23 @@ namespace SysaVo.ChartFX.Statistical.Tests
 	/// </summary>
 	internal static class Host
 	{
+		internal static double[,] Rows(params double[][] series)
+		{
+			double[,] values = new double[series.Length, series[0].Length];
+			for (int s = 0; s < series.Length; s++)
+				for (int p = 0; p < series[s].Length; p++)
+					values[s, p] = series[s][p];
+			return values;
+		}
+
+		internal static Bitmap Paint(Chart chart, int width = 400)
+		{
+			Bitmap bmp = new Bitmap(width, 300);
+			using (Graphics g = Graphics.FromImage(bmp))
+				chart.PaintChart(g, new Rectangle(0, 0, width, 300));
+			return bmp;
+		}
+
 		internal static Chart NewChart(double[,] values, double[] xValues = null)
 		{
 			Chart chart = new Chart();

@@ -22,14 +22,6 @@ namespace SysaVo.ChartFX.Statistical.Tests
 			return stats.LegendBoxObj.Rows.Select(r => r.Value).ToArray();
 		}
 
-		private static Bitmap Paint(Chart chart)
-		{
-			Bitmap bmp = new Bitmap(500, 300);
-			using (Graphics g = Graphics.FromImage(bmp))
-				chart.PaintChart(g, new Rectangle(0, 0, 500, 300));
-			return bmp;
-		}
-
 		[Fact]
 		public void RowsShowTextsAndAValueColumnPerCalculator()
 		{
@@ -66,10 +58,10 @@ namespace SysaVo.ChartFX.Statistical.Tests
 			mean.Color = Color.Magenta;
 			mean.Bold = true;
 
-			Paint(chart);
+			Host.Paint(chart, 500);
 			int fullWidth = chart.AxisX.ValueToPixel(chart.AxisX.Max);
 			stats.LegendBox = true;
-			Bitmap bmp = Paint(chart);
+			Bitmap bmp = Host.Paint(chart, 500);
 			int plotRight = chart.AxisX.ValueToPixel(chart.AxisX.Max);
 			Assert.True(plotRight < fullWidth - 50);
 			bool text = false;
@@ -92,7 +84,7 @@ namespace SysaVo.ChartFX.Statistical.Tests
 			Assert.Empty(chart.ConstantLines);
 
 			stats.LegendBox = false;
-			Paint(chart);
+			Host.Paint(chart, 500);
 			Assert.Equal(fullWidth, chart.AxisX.ValueToPixel(chart.AxisX.Max));
 			Assert.False(((IMouseX)stats).MouseDown(click));
 		}

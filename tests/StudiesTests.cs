@@ -23,14 +23,6 @@ namespace SysaVo.ChartFX.Statistical.Tests
 			return ((IStudyItem)study).Draw(calc);
 		}
 
-		private static Bitmap Paint(Chart chart)
-		{
-			Bitmap bmp = new Bitmap(400, 300);
-			using (Graphics g = Graphics.FromImage(bmp))
-				chart.PaintChart(g, new Rectangle(0, 0, 400, 300));
-			return bmp;
-		}
-
 		private static void AssertPixel(Bitmap bmp, Color color, int x, int y)
 		{
 			Assert.Equal(color.ToArgb(), bmp.GetPixel(x, y).ToArgb());
@@ -172,7 +164,7 @@ namespace SysaVo.ChartFX.Statistical.Tests
 			upper.Color = Color.Black;
 
 			regression.Visible = formula.Visible = bars.Visible = mean.Visible = upper.Visible = true;
-			Bitmap bmp = Paint(chart);
+			Bitmap bmp = Host.Paint(chart);
 			Func<double, int> px = chart.AxisX.ValueToPixel, py = chart.Axis[0].ValueToPixel;
 			AssertPixel(bmp, Color.Red, px(2.5), py(6));
 			AssertPixel(bmp, Color.Blue, px(1.5), py(16));
@@ -184,7 +176,7 @@ namespace SysaVo.ChartFX.Statistical.Tests
 			regression.Visible = false;
 			lowess.Color = Color.Red;
 			lowess.Visible = true;
-			AssertPixel(Paint(chart), Color.Red, px(2.5), py(6));
+			AssertPixel(Host.Paint(chart), Color.Red, px(2.5), py(6));
 		}
 
 		[Fact]
@@ -213,7 +205,7 @@ namespace SysaVo.ChartFX.Statistical.Tests
 				if (i != null && !(i is StudyZScores))
 					i.Visible = true;
 			}
-			Paint(chart);
+			Host.Paint(chart);
 		}
 	}
 }

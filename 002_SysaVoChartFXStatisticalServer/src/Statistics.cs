@@ -809,7 +809,7 @@ public class Statistics : Component, IExtensionX, IDataX, IMouseX, IPaintX, IPer
 		
 		set {
 			maxStatPerSeriesCount = value;
-			// ClearError makes studies re-evaluate with the new confidence. The value lives in
+			// RefreshAll makes studies re-evaluate with the new confidence. The value lives in
 			// maxStatPerSeriesCount, with a default of 95.
 			if (studiesCollection != null)
 				studiesCollection.RefreshAll();

@@ -225,6 +225,7 @@ namespace SysaVo.ChartFX
 		{
 			m_values = values;
 			m_xValues = xValues;
+			Scale(Data);
 			Notify(ChartDataChanged.Data);
 		}
 
@@ -415,8 +416,8 @@ namespace SysaVo.ChartFX
 			}
 		}
 
-		/// <summary>Scales axis 0 and the X axis to the data and lays all axes on the plot area.</summary>
-		private void Layout(IData data, Rectangle plot)
+		/// <summary>Scales axis 0 and the X axis to the data, as a chart does when it receives them.</summary>
+		private void Scale(IData data)
 		{
 			double min = 0, max = 0, xMin = 0.5, xMax = data.Points + 0.5;
 			for (int s = 0; s < data.Series; s++)
@@ -445,6 +446,12 @@ namespace SysaVo.ChartFX
 			Axis[0].Max = max == min ? min + 1 : max;
 			AxisX.Min = xMin;
 			AxisX.Max = xMax == xMin ? xMin + 1 : xMax;
+		}
+
+		/// <summary>Scales axis 0 and the X axis to the data and lays all axes on the plot area.</summary>
+		private void Layout(IData data, Rectangle plot)
+		{
+			Scale(data);
 			AxisX.PixelMin = plot.Left;
 			AxisX.PixelMax = plot.Right;
 			for (int i = 0; i < Axis.Count; i++) {

@@ -134,6 +134,8 @@ namespace SysaVo.ChartFX.Statistical.Tests
 			int zAxis = chart.Axis.Count - 1;
 			Assert.True(chart.Axis[zAxis].Visible);
 			Assert.Equal(-2.5, chart.Axis[zAxis].Min, 10);
+			// Before any paint, the value axis is scaled to the data, 0..11.
+			Assert.Equal(3, chart.Axis[zAxis].Max, 10);
 
 			stats.Studies.Clear();
 			Assert.Empty(chart.Stripes);

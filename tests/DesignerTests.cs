@@ -26,6 +26,7 @@ namespace SysaVo.ChartFX.Statistical.Tests
 		{
 			Chart chart = Host.NewChart(ABC);
 			Statistics stats = Host.Attach(chart);
+			Study mode = stats.Studies.Add(Analysis.Mode);
 			StudiesPage page = new StudiesPage();
 			IWizardPage wizardPage = page;
 			Wizard.Wizard wizard = new Wizard.Wizard(chart);
@@ -35,11 +36,14 @@ namespace SysaVo.ChartFX.Statistical.Tests
 
 			Find<CheckBox>(page, "m_checkBoxSpc").Checked = true;
 			Find<CheckBox>(page, "m_checkBoxCentralTendencyMean").Checked = true;
-			Assert.Equal(19, stats.Studies.Count);
-			Assert.Equal("Central Tendency", stats.Studies[0].Text);
-			Assert.Equal("Statistical Process Control", stats.Studies[10].Text);
+			// The study the chart held before stays first.
+			Assert.Equal(20, stats.Studies.Count);
+			Assert.Same(mode, stats.Studies[0]);
+			Assert.Equal("Central Tendency", stats.Studies[1].Text);
+			Assert.Equal("Statistical Process Control", stats.Studies[11].Text);
 			Find<CheckBox>(page, "m_checkBoxSpc").Checked = false;
-			Assert.Equal(10, stats.Studies.Count);
+			Assert.Equal(11, stats.Studies.Count);
+			Assert.Same(mode, stats.Studies[0]);
 
 			LinkLabel link = Find<LinkLabel>(page, "m_linkShowLegend");
 			Assert.Equal("• Show Legend Box", link.Text);

@@ -30,6 +30,7 @@ namespace SysaVo.ChartFX.Statistical.Designer
 		private Chart m_chart ;
 		private Wizard m_wizard ;
 		private Statistics m_pStat ;
+		private Study[] m_pageStudies = new Study[0] ;
 
 		public StudiesPage()
 		{
@@ -329,9 +330,13 @@ namespace SysaVo.ChartFX.Statistical.Designer
 
 		private void UpdateStudies()
 		{    
-			// The list is rebuilt from all boxes on every change. This keeps out duplicates and
-			// fixes the order to the checkbox order, not the click order.
-			m_pStat.Studies.Clear() ;
+			// The studies this page added are rebuilt from all boxes on every change. This keeps out
+			// duplicates and fixes their order to the checkbox order, not the click order; the
+			// studies the chart held before stay in front of them.
+			foreach (Study study in m_pageStudies)
+				if (m_pStat.Studies.Contains( study ))
+					m_pStat.Studies.Remove( study ) ;
+			int first = m_pStat.Studies.Count ;
 			if (m_checkBoxCentralTendencyMean.Checked)
 				m_pStat.Studies.Add( StudyGroup.CentralTendencyMean ) ;
 			if (m_checkBoxCentralTendencyMedian.Checked)
@@ -346,6 +351,9 @@ namespace SysaVo.ChartFX.Statistical.Designer
 				m_pStat.Studies.Add( StudyGroup.Anova ) ;
 			if( m_checkBoxSpc.Checked )
 				m_pStat.Studies.Add( StudyGroup.Spc ) ;
+			m_pageStudies = new Study[m_pStat.Studies.Count - first] ;
+			for (int i = first ; i < m_pStat.Studies.Count ; i++)
+				m_pageStudies[i - first] = m_pStat.Studies[i] ;
 
 			m_panelWork.Invalidate() ;
 		}

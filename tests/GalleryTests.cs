@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using SysaVo.ChartFX.Base;
 using SysaVo.ChartFX.Statistical.Server;
@@ -40,6 +41,15 @@ namespace SysaVo.ChartFX.Statistical.Tests
 				for (int dy = -1; dy <= 1; dy++)
 					found |= bmp.GetPixel((int)x + dx, (int)y + dy).ToArgb() == color.ToArgb();
 			Assert.True(found, color + " at " + x + ", " + y);
+		}
+
+		/// <summary>Holds or releases Shift in Mono's keyboard state, which Control.ModifierKeys reads.</summary>
+		private static void Shift(bool down)
+		{
+			const BindingFlags all = BindingFlags.Static | BindingFlags.Instance | BindingFlags.NonPublic;
+			object driver = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI").GetField("driver", all).GetValue(null);
+			object keyboard = driver.GetType().GetField("Keyboard", all).GetValue(driver);
+			((byte[])keyboard.GetType().GetField("key_state_table", all).GetValue(keyboard))[(int)Keys.ShiftKey] = (byte)(down ? 0x80 : 0);
 		}
 
 		private static void AssertEqual(double[] expected, double[] actual)
@@ -98,6 +108,21 @@ namespace SysaVo.ChartFX.Statistical.Tests
 			Assert.Equal(Distributions.CumulativeNormal(-1.25 / Math.Sqrt(32.0 / 7)), histogram.PercentageLeft, 10);
 			histogram.LimitRight = 10;
 			Assert.Equal(1 - Distributions.CumulativeNormal(0.5 / Math.Sqrt(32.0 / 7)), histogram.PercentageRight, 10);
+
+			// With Shift the other limit mirrors the dragged one; dragged past the middle, the two meet.
+			Shift(true);
+			try
+			{
+				Assert.True(((IMouseX)histogram).MouseDown(new MouseEventArgs(MouseButtons.Left, 1, chart.AxisX.ValueToPixel(2 + 10 * 0.35), y, 0)));
+				foreach (int interval in new[] { 7, 9, 6 })
+					((IMouseX)histogram).MouseMove(new MouseEventArgs(MouseButtons.Left, 1, chart.AxisX.ValueToPixel(2 + interval * 0.35), y, 0));
+			}
+			finally
+			{
+				Shift(false);
+			}
+			Assert.Equal(6, histogram.LimitLeft);
+			Assert.Equal(14, histogram.LimitRight);
 		}
 
 		[Fact]

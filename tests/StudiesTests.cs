@@ -47,8 +47,9 @@ namespace SysaVo.ChartFX.Statistical.Tests
 			StudyTest fTest = (StudyTest)stats.Studies.Find(StudyType.Test, (int)Test.RegressionFTest);
 			Assert.Equal("Passed", Cell(fTest, 0));
 			fTest.ShowConfidence = true;
-			fTest.Refresh();
 			Assert.Equal("99.9096%", Cell(fTest, 0));
+			fTest.ShowConfidence = false;
+			Assert.Equal("Passed", Cell(fTest, 0));
 
 			mean.Decimals = 1;
 			mean.Value = 3;
@@ -136,6 +137,10 @@ namespace SysaVo.ChartFX.Statistical.Tests
 			Assert.Equal(-2.5, chart.Axis[zAxis].Min, 10);
 			// Before any paint, the value axis is scaled to the data, 0..11.
 			Assert.Equal(3, chart.Axis[zAxis].Max, 10);
+			// A value axis from 1 starts the scores at z(1) = -2.
+			chart.Axis[0].Min = 1;
+			z.Series = 0;
+			Assert.Equal(-2, chart.Axis[zAxis].Min, 10);
 
 			stats.Studies.Clear();
 			Assert.Empty(chart.Stripes);

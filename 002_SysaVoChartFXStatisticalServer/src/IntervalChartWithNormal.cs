@@ -291,7 +291,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 					m_leftPer			= Distributions.CumulativeNormal(m_statistics.Calculators[0].CalculateZScore(m_baseLeft + hit * m_histInterval));
 					if(adjust)
 					{
-						m_limRight			= end - hit;
+						m_limRight			= Math.Max(end - hit, hit);
 						m_rightPer			= 1 - Distributions.CumulativeNormal(m_statistics.Calculators[0].CalculateZScore(m_baseLeft + m_limRight * m_histInterval));
 					}
 				}
@@ -310,7 +310,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 				m_rightPer			= 1 - Distributions.CumulativeNormal(m_statistics.Calculators[0].CalculateZScore(m_baseLeft + hit * m_histInterval));
 				if(adjust)
 				{
-					m_limLeft			= end - hit;
+					m_limLeft			= Math.Min(end - hit, hit);
 					m_leftPer			= Distributions.CumulativeNormal(m_statistics.Calculators[0].CalculateZScore(m_baseLeft + m_limLeft * m_histInterval));
 				}
 			}

@@ -54,13 +54,15 @@ namespace SysaVo.ChartFX.Statistical.Server {
         }
 
         /// <summary>
-        /// The caller's reference is set to null after disposal, so a repeated call does nothing.
+        /// Only an owned font is disposed; the caller's reference is set to null either way, so a
+        /// repeated call does nothing.
         /// </summary>
         internal static void DisposeFont(ref Font font, Boolean owned)
         {
             if (font != null)
             {
-                font.Dispose();
+                if (owned)
+                    font.Dispose();
                 font = null;
             }
         }
@@ -144,6 +146,7 @@ namespace SysaVo.ChartFX.Statistical.Server {
             {
                 font = dialog.Font;
             }
+            dialog.Dispose();
             return font;
         }
 

@@ -115,6 +115,7 @@ public class Statistics : Component, IExtensionX, IDataX, IMouseX, IPaintX, IPer
 			legend.Dispose();
 			legend = null;
 		}
+		base.Dispose();
 	}
 	
 	void IRequiresDisplayInfo.SetDisplayInfo(IDisplayInfo displayInfo)
@@ -492,10 +493,10 @@ public class Statistics : Component, IExtensionX, IDataX, IMouseX, IPaintX, IPer
 
 	internal void DataChangedInternal()
 	{
-		// Statistics are computed on RawData, the unprocessed chart values. The result replaces
-		// the active calculators.
-		DataChangedNoEvent(calcRaw, iContainerX == null ? null : ((IChartData) iContainerX).RawData);
+		// Statistics are computed on RawData, the unprocessed chart values. The raw calculators
+		// become the active ones first, so the studies and handlers see the new results.
 		calcs = calcRaw;
+		DataChangedNoEvent(calcRaw, iContainerX == null ? null : ((IChartData) iContainerX).RawData);
 	}
 
 	internal void DataChangedRawInvalidateListener()

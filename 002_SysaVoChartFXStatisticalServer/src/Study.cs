@@ -344,10 +344,8 @@ namespace SysaVo.ChartFX.Statistical.Server
 
 		/// <include file='Study.xml' path='docs/method[@name="Study.ShouldSerializeText"]/*' />
 		[EditorBrowsable(EditorBrowsableState.Never)]
-		public bool ShouldSerializText()
+		public bool ShouldSerializeText()
 		{
-			// The method name is missing an "e", so designer serialization does not pick it up by
-			// naming convention.
 			return this.text != null;
 		}
 		#endregion
@@ -481,7 +479,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 			get { return showConfidence; } 
 			set {
 				showConfidence = value;
-				Invalidate();
+				Refresh();
 			}
 		}
 

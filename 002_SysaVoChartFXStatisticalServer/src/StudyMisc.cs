@@ -179,9 +179,9 @@ namespace SysaVo.ChartFX.Statistical.Server
                 Double stdDev = calc.Get(Analysis.StandardDeviation);
 				// Whole-number labels at a step of 1 put one tick at each standard deviation.
 				scoresAxis.LabelsFormat.Decimals = 0;
-                // Min is the z-score of value 0, e.g. mean 50 and standard deviation 10 give -5; a
-                // zero standard deviation gives infinite or NaN bounds.
-                scoresAxis.Min = -calc.Get(Analysis.Mean) / stdDev;
+                // Min is the z-score of the value axis minimum, e.g. (0 - 50) / 10 = -5; a zero
+                // standard deviation gives infinite or NaN bounds.
+                scoresAxis.Min = (valueAxis.Min - calc.Get(Analysis.Mean)) / stdDev;
                 // Max is the z-score of the value axis maximum, e.g. (100 - 50) / 10 = 5.
                 scoresAxis.Max = (valueAxis.Max - calc.Get(Analysis.Mean)) / stdDev;
 				scoresAxis.Step = 1.0;

@@ -1,7 +1,5 @@
 using SysaVo.ChartFX;
 using SysaVo.ChartFX.Base;
-using Galleries = SysaVo.ChartFX.Statistical.Server.Galleries;
-using C				= SysaVo.ChartFX.Base.GalleryAttribute;
 
 namespace SysaVo.ChartFX.Statistical.Server
 {
@@ -46,10 +44,10 @@ namespace SysaVo.ChartFX.Statistical.Server
 			{
 			// Reset clears shared interval settings; the name and picture below are looked up by
 			// key in m_statistics.
-			case C.AttrReset:					Reset();											break;	
-			case C.AttrGetNumUseTypes:			return 1;
-			case C.AttrUseType:					return m_statistics.Bitmap("res.FrequencyPolygon.bmp");
-			case C.AttrGalleryName:				
+			case GalleryAttribute.AttrReset:					Reset();											break;	
+			case GalleryAttribute.AttrGetNumUseTypes:			return 1;
+			case GalleryAttribute.AttrUseType:					return m_statistics.Bitmap("res.FrequencyPolygon.bmp");
+			case GalleryAttribute.AttrGalleryName:				
 				string []names					= new string[1];
 				names[0]						= m_statistics.Res("frequencypolygon");
 				return names;

@@ -40,9 +40,9 @@ namespace SysaVo.ChartFX.Statistical.Server
 		/// replaced only by deserialization or by Attach(ExtensionManager, Statistics).
 		/// </summary>
 		BoxPlot			boxPlot;
-		Histogram		intervalChart;
+		Histogram		histogram;
 		FrequencyPolygon	polygonChart;
-		Ogive				ogy;
+		Ogive				ogive;
 		Regression			regression;
 		XChart			xChart;
 		RChart			rChart;
@@ -60,9 +60,9 @@ namespace SysaVo.ChartFX.Statistical.Server
 			// settings can be edited before a chart is attached.
 			this.boxPlot = new BoxPlot();
 			this.regression = new Regression();
-			this.intervalChart = new Histogram();
+			this.histogram = new Histogram();
 			this.polygonChart = new FrequencyPolygon();
-			this.ogy = new Ogive();
+			this.ogive = new Ogive();
 			this.xChart = new XChart();
 			this.rChart = new RChart();
 			this.pChart = new PChart();
@@ -88,9 +88,9 @@ namespace SysaVo.ChartFX.Statistical.Server
 				boxPlot = (BoxPlot)p.Serialize("BoxPlot", boxPlot, null, ObjFlags.Content);
 				// The key "IntervalCharts" is the name already stored for the histogram; renaming
 				// it would drop its settings from existing saved charts.
-				intervalChart = (Histogram)p.Serialize("IntervalCharts", intervalChart, null, ObjFlags.Content);
+				histogram = (Histogram)p.Serialize("IntervalCharts", histogram, null, ObjFlags.Content);
 				polygonChart = (FrequencyPolygon)p.Serialize("FrequencyPolygon", polygonChart, null, ObjFlags.Content);
-				ogy = (Ogive)p.Serialize("Ogive", ogy, null, ObjFlags.Content);
+				ogive = (Ogive)p.Serialize("Ogive", ogive, null, ObjFlags.Content);
 				regression = (Regression)p.Serialize("Regression", regression, null, ObjFlags.Content);
 				xChart = (XChart)p.Serialize("XChart", xChart, null, ObjFlags.Content);
 				rChart = (RChart)p.Serialize("RChart", rChart, null, ObjFlags.Content);
@@ -106,9 +106,9 @@ namespace SysaVo.ChartFX.Statistical.Server
 		internal void Attach(ExtensionManager exm)
 		{
 			exm.Add(boxPlot);
-			exm.Add(intervalChart);
+			exm.Add(histogram);
 			exm.Add(polygonChart);
-			exm.Add(ogy);
+			exm.Add(ogive);
 			exm.Add(regression);
 			exm.Add(xChart);
 			exm.Add(rChart);
@@ -119,9 +119,9 @@ namespace SysaVo.ChartFX.Statistical.Server
 		internal void Detach(ExtensionManager exm)
 		{
 			exm.Remove(boxPlot);
-			exm.Remove(intervalChart);
+			exm.Remove(histogram);
 			exm.Remove(polygonChart);
-			exm.Remove(ogy);
+			exm.Remove(ogive);
 			exm.Remove(regression);
 			exm.Remove(xChart);
 			exm.Remove(rChart);
@@ -136,9 +136,9 @@ namespace SysaVo.ChartFX.Statistical.Server
 		internal void Attach(Statistics stats)
 		{
 			regression.Attach(stats);
-			intervalChart.Attach(stats);
+			histogram.Attach(stats);
 			polygonChart.Attach(stats);
-			ogy.Attach(stats);
+			ogive.Attach(stats);
 			boxPlot.Attach(stats);
 			xChart.Attach(stats);
 			rChart.Attach(stats);
@@ -156,9 +156,9 @@ namespace SysaVo.ChartFX.Statistical.Server
 		internal void Attach(ExtensionManager exm, Statistics stats)
 		{
 			this.regression = (Regression)exm.Find(typeof(Regression));
-			this.intervalChart = (Histogram)exm.Find(typeof(Histogram));
+			this.histogram = (Histogram)exm.Find(typeof(Histogram));
 			this.polygonChart = (FrequencyPolygon)exm.Find(typeof(FrequencyPolygon));
-			this.ogy = (Ogive)exm.Find(typeof(Ogive));
+			this.ogive = (Ogive)exm.Find(typeof(Ogive));
 			this.boxPlot = (BoxPlot)exm.Find(typeof(BoxPlot));
 			this.xChart = (XChart)exm.Find(typeof(XChart));
 			this.rChart = (RChart)exm.Find(typeof(RChart));
@@ -179,13 +179,13 @@ namespace SysaVo.ChartFX.Statistical.Server
 					chart.GalleryObj = boxPlot;
 					break;
 				case Gallery.Histogram:
-					chart.GalleryObj = intervalChart;
+					chart.GalleryObj = histogram;
 					break;
 				case Gallery.FrequencyPolygon:
 					chart.GalleryObj = polygonChart;
 					break;
 				case Gallery.Ogive:
-					chart.GalleryObj = ogy;
+					chart.GalleryObj = ogive;
 					break;
 				case Gallery.Regression:
 					chart.GalleryObj = regression;
@@ -255,7 +255,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 
 		/// <include file='Galleries.xml' path='docs/property[@name="Galleries.Histogram"]/*' />
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
-		public Histogram Histogram { get { return intervalChart; } }
+		public Histogram Histogram { get { return histogram; } }
 
 		/// <include file='Galleries.xml' path='docs/property[@name="Galleries.FrequencyPolygon"]/*' />
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
@@ -263,7 +263,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 
 		/// <include file='Galleries.xml' path='docs/property[@name="Galleries.Ogive"]/*' />
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
-		public Ogive Ogive { get { return ogy; } }
+		public Ogive Ogive { get { return ogive; } }
 
 		/// <include file='Galleries.xml' path='docs/property[@name="Galleries.Regression"]/*' />
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]

@@ -1,6 +1,5 @@
 using SysaVo.ChartFX;
 using SysaVo.ChartFX.Base;
-using Galleries = SysaVo.ChartFX.Statistical.Server.Galleries;
 
 namespace SysaVo.ChartFX.Statistical.Server
 {

@@ -5,7 +5,6 @@ using System.Drawing.Drawing2D;
 
 using SysaVo.ChartFX;
 using SysaVo.ChartFX.Base;
-using Galleries = SysaVo.ChartFX.Statistical.Server.Galleries;
 using SysaVo.ChartFX.Extensions;
 using SysaVo.ChartFX.Statistical;
 

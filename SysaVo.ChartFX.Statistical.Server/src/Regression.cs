@@ -3,9 +3,6 @@ using System.Drawing;
 
 using SysaVo.ChartFX;
 using SysaVo.ChartFX.Base;
-using GalleryAttrFlag		= SysaVo.ChartFX.Base.GalleryAttrFlag;
-using Galleries				= SysaVo.ChartFX.Statistical.Server.Galleries;
-using C						= SysaVo.ChartFX.Base.GalleryAttribute;
 using SysaVo.ChartFX.Statistical;
 
 namespace SysaVo.ChartFX.Statistical.Server
@@ -17,15 +14,15 @@ namespace SysaVo.ChartFX.Statistical.Server
 	public sealed class Regression: IGalleryTypeEx, IGalleryType, IPersistable
 	{
 		internal Statistics					m_statistics;
-		private IGalleryType				m_parent;
+		private IGalleryType				m_baseGallery;
 		
 		public Regression()
 		{
-			// Resrtore is also the AttrReset handler, so construction and reset share one path.
-			Resrtore();
+			// Restore is also the AttrReset handler, so construction and reset share one path.
+			Restore();
 		}
 
-		void Resrtore()
+		void Restore()
 		{
 		}
 
@@ -33,7 +30,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 		{
 			m_statistics		= statistics;
 			// Points are drawn by the Scatter gallery; this class only adds the line.
-			m_parent			= statistics.iContainerX.GetGalleryObj(Gallery.Scatter);
+			m_baseGallery		= statistics.iContainerX.GetGalleryObj(Gallery.Scatter);
 		}
 
 		#region IPersistable Members
@@ -66,22 +63,21 @@ namespace SysaVo.ChartFX.Statistical.Server
 		{
 			switch(attr)
 			{
-			case C.AttrReset:					Resrtore();											break;	
-			case C.AttrGetNumUseTypes:			return 1;
-			case C.AttrUseType:					return m_statistics.Bitmap("res.Regression.bmp");
+			case GalleryAttribute.AttrReset:					Restore();											break;	
+			case GalleryAttribute.AttrGetNumUseTypes:			return 1;
+			case GalleryAttribute.AttrUseType:					return m_statistics.Bitmap("res.Regression.bmp");
 
 
-			case C.AttrToolTip:
-				GalleryAttrFlag	galFlag			= (GalleryAttrFlag)attrFlag;
+			case GalleryAttribute.AttrToolTip:
 				// The low byte of the flag holds the hit type; only line hits get the
 				// series-and-value tooltip.
-				HitType			htType			= (HitType)((int)galFlag & 0xFF);
+				HitType			htType			= (HitType)(attrFlag & 0xFF);
 
 				if(htType == HitType.Line)
 					return "%s\n%v";
 
 				break;
-			case C.AttrGalleryName:				
+			case GalleryAttribute.AttrGalleryName:				
 				string []names					= new string[1];
 				names[0]						= m_statistics.Res("regression");
 				return names;
@@ -93,7 +89,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 
 		void IGalleryType.Paint(int gallery , PaintMarkBase pm, out int threeD, out int point )
 		{
-			m_parent.Paint((int)Gallery.Scatter, pm, out threeD, out point);
+			m_baseGallery.Paint((int)Gallery.Scatter, pm, out threeD, out point);
 
 			// Nothing extra is drawn during hit detection, so the line cannot be hit.
 			if(pm.m_bDetecting)

@@ -202,9 +202,9 @@ namespace SysaVo.ChartFX.Statistical.Tests
 			Assert.Equal(2, stats.Calculators.Count);
 			Assert.Equal(2, stats.Calculators[1].AX);
 			Assert.Equal(3, stats.Calculators[1].Get(Analysis.Mean), 10);
-			Assert.Equal(0, stats.CpkActualIndex(0));
-			Assert.Equal(-1, stats.CpkActualIndex(1));
-			Assert.Equal(1, stats.CpkActualIndex(2));
+			Assert.Equal(0, stats.CalculatorIndex(0));
+			Assert.Equal(-1, stats.CalculatorIndex(1));
+			Assert.Equal(1, stats.CalculatorIndex(2));
 		}
 
 		[Fact]

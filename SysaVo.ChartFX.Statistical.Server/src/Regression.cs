@@ -99,7 +99,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 			if(!pm.m_bDetecting && pm.m_nCurVal == pm.m_nLastVal)
 			{
 				// A negative result means the series has no calculator, so no line is drawn.
-				int n					= m_statistics.CpkActualIndex(pm.m_nCurSer);
+				int n					= m_statistics.CalculatorIndex(pm.m_nCurSer);
 
 				if(n >= 0)
 				{

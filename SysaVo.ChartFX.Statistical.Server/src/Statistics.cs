@@ -40,7 +40,7 @@ public class Statistics : Component, IExtensionX, IDataX, IMouseX, IPaintX, IPer
 		legend;
 	
 	internal int
-		maxStatPerSeriesCount;
+		confidence;
 
 	internal IMouseX
 		mouseHandler;
@@ -91,7 +91,7 @@ public class Statistics : Component, IExtensionX, IDataX, IMouseX, IPaintX, IPer
 		studyChanged;
 
 	private bool
-		designMode = false;
+		showWizard = false;
 
 	public Statistics()
 	{
@@ -99,7 +99,7 @@ public class Statistics : Component, IExtensionX, IDataX, IMouseX, IPaintX, IPer
 		sampleData = true;
 		cpkYMultiplier = -1;
 		legendAdded = false;
-		maxStatPerSeriesCount = 95;
+		confidence = 95;
 		selectedSeries = -1;
 		selectedAxis = -1;
 		mouseHandler = null;
@@ -435,7 +435,7 @@ public class Statistics : Component, IExtensionX, IDataX, IMouseX, IPaintX, IPer
 		studiesCollection = (StudiesCollection) persist.Serialize("Studies", studiesCollection, null, ObjFlags.Binary | ObjFlags.LinkedExt);
 		legend = (Legend) persist.Serialize("LegendBoxObj", legend, null, ObjFlags.Binary);
 		persist.Serialize("SampleData", ref sampleData, true);
-		persist.Serialize("Confidence", ref maxStatPerSeriesCount, 95);
+		persist.Serialize("Confidence", ref confidence, 95);
 		persist.Serialize("LegendBox", ref legendBoxValue, false);
 		persist.Serialize("Freezed", ref freeze, false);
 		
@@ -443,12 +443,8 @@ public class Statistics : Component, IExtensionX, IDataX, IMouseX, IPaintX, IPer
 		// recalculation. Otherwise only the ignored series list is kept, and only from build 2 on.
 		if (freeze)
 			calcRaw = (CalculatorMulti) persist.Serialize("Calculators", calcRaw, null, ObjFlags.Binary);
-		else if (fileBuild >= 2) // IgnoredSeries
-		{
-			int[] _x = calcRaw.ignoredSeries;
-			_x = (int[]) persist.Serialize("IgnoredSeries", _x, null, ObjFlags.Indexed);
-			calcRaw.ignoredSeries = _x;
-		}
+		else if (fileBuild >= 2)
+			calcRaw.ignoredSeries = (int[]) persist.Serialize("IgnoredSeries", calcRaw.ignoredSeries, null, ObjFlags.Indexed);
 
 		if (persist.FileVersion >= 4)
 			persist.Serialize("SelectedSeries", ref selectedSeries, -1);
@@ -640,27 +636,27 @@ public class Statistics : Component, IExtensionX, IDataX, IMouseX, IPaintX, IPer
 	}
 	
 	// calculate the ignored Y axis index return -1 if the series was ignored
-	internal int CpkActualIndex(int cpkIndex)
+	internal int CalculatorIndex(int series)
 	{
-		// IgnoredSeries is assumed sorted ascending. Each ignored index below cpkIndex shifts the
-		// result down by one. For example, with ignored {1, 3}, cpkIndex 4 gives 2 and cpkIndex 3
+		// IgnoredSeries is assumed sorted ascending. Each ignored index below series shifts the
+		// result down by one. For example, with ignored {1, 3}, series 4 gives 2 and series 3
 		// gives -1.
 		int[] x = IgnoredSeries;
-		int offset = cpkIndex;
+		int offset = series;
 	
 		if (x != null)
 		{
 			for (int i = 0; i < x.Length; i++)
 			{
-				if (x[i] == cpkIndex)
+				if (x[i] == series)
 				{
 					offset = -1;
 					break;
 				}
 
 				// Because the list is sorted, no later entry can affect the offset once one
-				// exceeds cpkIndex.
-				if (x[i] > cpkIndex)
+				// exceeds series.
+				if (x[i] > series)
 					break;
 
 				offset--;
@@ -670,7 +666,7 @@ public class Statistics : Component, IExtensionX, IDataX, IMouseX, IPaintX, IPer
 		return offset;
 	}
 
-	private bool IsCopyOfSelf()
+	private bool ShowsOwnGallery()
 	{
 		return chart != null && ((ChartCore) chart).GalleryObj.GetType().Assembly == this.GetType().Assembly;
 	}
@@ -681,11 +677,11 @@ public class Statistics : Component, IExtensionX, IDataX, IMouseX, IPaintX, IPer
 	{
 		get
 		{
-			return designMode;
+			return showWizard;
 		}
 		set
 		{
-			designMode = value;
+			showWizard = value;
 		}
 	}
 
@@ -708,7 +704,7 @@ public class Statistics : Component, IExtensionX, IDataX, IMouseX, IPaintX, IPer
 					// If the chart is showing a gallery from this assembly, it is reset to
 					// Autodetect before the extension is removed, so the chart does not keep a
 					// gallery whose owner is gone.
-					if (this.IsCopyOfSelf())
+					if (this.ShowsOwnGallery())
 						((ChartCore) chart).Gallery = SysaVo.ChartFX.Gallery.Autodetect;
 					
 					galleries.Detach(((ChartCore) chart).Extensions);
@@ -721,8 +717,8 @@ public class Statistics : Component, IExtensionX, IDataX, IMouseX, IPaintX, IPer
 					galleries.Attach(((ChartCore) (Chart) value).Extensions);
 				}
 
-				// Reset design mode flag
-				designMode = false;
+				// Reset the wizard flag
+				showWizard = false;
 			}
 		}
 	}
@@ -805,13 +801,13 @@ public class Statistics : Component, IExtensionX, IDataX, IMouseX, IPaintX, IPer
 	public int Confidence
 	{
 		get {
-			return maxStatPerSeriesCount;
+			return confidence;
 		}
 		
 		set {
-			maxStatPerSeriesCount = value;
-			// RefreshAll makes studies re-evaluate with the new confidence. The value lives in
-			// maxStatPerSeriesCount, with a default of 95.
+			confidence = value;
+			// RefreshAll makes studies re-evaluate with the new confidence, whose default is
+			// 95.
 			if (studiesCollection != null)
 				studiesCollection.RefreshAll();
 		}
@@ -934,7 +930,7 @@ public class Statistics : Component, IExtensionX, IDataX, IMouseX, IPaintX, IPer
 
 		set {
 			calcRaw.ignoredSeries = value;
-			// Changing the ignored series recalculates immediately, so CpkActualIndex and the
+			// Changing the ignored series recalculates immediately, so CalculatorIndex and the
 			// studies see the new list.
 			DataChangedInternal();
 		}

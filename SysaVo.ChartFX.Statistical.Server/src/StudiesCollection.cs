@@ -19,9 +19,9 @@ namespace SysaVo.ChartFX.Statistical.Server
 		public StudiesCollection()
 		{}
 
-		internal StudiesCollection(Statistics Statistics)
+		internal StudiesCollection(Statistics statistics)
 		{
-			m_Statistics = Statistics;
+			m_Statistics = statistics;
 		}
 
 		#endregion
@@ -39,22 +39,22 @@ namespace SysaVo.ChartFX.Statistical.Server
 				study.Detach();
 		}
 
-		internal void AttachAll(Statistics Statistics)
+		internal void AttachAll(Statistics statistics)
 		{
 			// The engine is stored first so that studies added later are linked to this same
 			// engine.
-			m_Statistics = Statistics;
+			m_Statistics = statistics;
 			foreach (Study study in List)
-				study.Attach(Statistics);
+				study.Attach(statistics);
 		}
 
 		protected override void OnInsert(int index, Object value)
 		{
 			// This runs before the item is stored, so if Attach throws, the study is not added.
 			base.OnInsert(index, value);
-			Study Study = value as Study;
-			if (Study != null)
-				Study.Attach(m_Statistics);
+			Study study = value as Study;
+			if (study != null)
+				study.Attach(m_Statistics);
 		}
 		
 		// The owner is refreshed once the list has changed, so that what depends on the number of
@@ -84,9 +84,9 @@ namespace SysaVo.ChartFX.Statistical.Server
 		{
 			// Studies are unlinked while they are still in the list; base.OnRemove runs only
 			// afterwards.
-			Study Study = value as Study;
-			if (Study != null)
-				Study.Detach();
+			Study study = value as Study;
+			if (study != null)
+				study.Detach();
 			base.OnRemove(index, value);
 		}
 
@@ -112,9 +112,9 @@ namespace SysaVo.ChartFX.Statistical.Server
 
 		public StudyCustom AddTitle(String text)
 		{
-			StudyCustom StudyCustom = new StudyCustom(0,text);
-			Add(StudyCustom);
-			return StudyCustom;
+			StudyCustom studyCustom = new StudyCustom(0,text);
+			Add(studyCustom);
+			return studyCustom;
 		}
 
 		public void Add(StudyGroup group)
@@ -171,36 +171,36 @@ namespace SysaVo.ChartFX.Statistical.Server
 					AddTitle(m_Statistics.Res("anova"));
 					AddTitle(m_Statistics.Res("sos"));
 					{
-						Study Study;
-						Study = Add(AnalysisMulti.AnovaSSTR);
-						Study.Text = m_Statistics.Res("treatments");
-						Study = Add(AnalysisMulti.AnovaSSE);
-						Study.Text = m_Statistics.Res("error");
-						Study = Add(AnalysisMulti.AnovaSST);
-						Study.Text = m_Statistics.Res("total");
+						Study study;
+						study = Add(AnalysisMulti.AnovaSSTR);
+						study.Text = m_Statistics.Res("treatments");
+						study = Add(AnalysisMulti.AnovaSSE);
+						study.Text = m_Statistics.Res("error");
+						study = Add(AnalysisMulti.AnovaSST);
+						study.Text = m_Statistics.Res("total");
 					}
 					AddTitle(m_Statistics.Res("dof"));
 					{
-						Study Study;
-						Study = Add(AnalysisMulti.AnovaDFNumerator);
-						Study.Text = m_Statistics.Res("treatments");
-						Study = Add(AnalysisMulti.AnovaDFDenominator);
-						Study.Text = m_Statistics.Res("error");
-						Study = Add(AnalysisMulti.AnovaDFTotal);
-						Study.Text = m_Statistics.Res("total");
+						Study study;
+						study = Add(AnalysisMulti.AnovaDFNumerator);
+						study.Text = m_Statistics.Res("treatments");
+						study = Add(AnalysisMulti.AnovaDFDenominator);
+						study.Text = m_Statistics.Res("error");
+						study = Add(AnalysisMulti.AnovaDFTotal);
+						study.Text = m_Statistics.Res("total");
 					}
 					AddTitle(m_Statistics.Res("ms"));
 					{
-						Study Study;
-						Study = Add(AnalysisMulti.AnovaMSTR);
-						Study.Text = m_Statistics.Res("treatments");
-						Study = Add(AnalysisMulti.AnovaMSE);
-						Study.Text = m_Statistics.Res("error");
-						Study = Add(AnalysisMulti.AnovaF);
+						Study study;
+						study = Add(AnalysisMulti.AnovaMSTR);
+						study.Text = m_Statistics.Res("treatments");
+						study = Add(AnalysisMulti.AnovaMSE);
+						study.Text = m_Statistics.Res("error");
+						study = Add(AnalysisMulti.AnovaF);
 						// The two F rows are not indented, unlike the rows above them.
-						Study.Indented = false;
-						Study = Add(TestMulti.AnovaF);
-						Study.Indented = false;
+						study.Indented = false;
+						study = Add(TestMulti.AnovaF);
+						study.Indented = false;
 					}
 					break;
 				case StudyGroup.Spc:
@@ -219,37 +219,37 @@ namespace SysaVo.ChartFX.Statistical.Server
 
 		public Study Add(Analysis analysis)
 		{
-			Study Study = Study.CreateStudy(analysis);
-			Add(Study);
-			return Study;
+			Study study = Study.CreateStudy(analysis);
+			Add(study);
+			return study;
 		}
 
 		public Study Add(AnalysisMulti analysis)
 		{
-			Study Study = Study.CreateStudy(analysis);
-			Add(Study);
-			return Study;
+			Study study = Study.CreateStudy(analysis);
+			Add(study);
+			return study;
 		}
 
 		public StudyTest Add(Test test)
 		{
-			StudyTest StudyTest = Study.CreateStudy(test);
-			Add(StudyTest);
-			return StudyTest;
+			StudyTest studyTest = Study.CreateStudy(test);
+			Add(studyTest);
+			return studyTest;
 		}
 
 		public StudyTest Add(TestMulti test)
 		{
-			StudyTest StudyTest = Study.CreateStudy(test);
-			Add(StudyTest);
-			return StudyTest;
+			StudyTest studyTest = Study.CreateStudy(test);
+			Add(studyTest);
+			return studyTest;
 		}
 
 		public StudyFormula Add(DistributionFormula distribution)
 		{
-			StudyFormula StudyFormula = Study.CreateStudy(distribution);
-			Add(StudyFormula);
-			return StudyFormula;
+			StudyFormula studyFormula = Study.CreateStudy(distribution);
+			Add(studyFormula);
+			return studyFormula;
 		}
 		
 		#endregion
@@ -311,16 +311,16 @@ namespace SysaVo.ChartFX.Statistical.Server
 		{
 			// The lookup key is the type times 100 plus the id, so type 2 with id 5 is looked up
 			// as 205.
-			id += (int)studyType * 100;
+			id += (int)studyType * Study.IDMultiplier;
 			return FindByKey(id);
 		}
 
 		internal Study FindByKey(int id)
 		{
 			// Returns the first study with a matching key, or null when none matches.
-			foreach (Study Study in List)
-				if (Study.ID == id)
-					return Study;
+			foreach (Study study in List)
+				if (study.ID == id)
+					return study;
 			return null;
 		}
 
@@ -329,8 +329,8 @@ namespace SysaVo.ChartFX.Statistical.Server
 		{
 			// Each item goes through Add so that every study is linked to the engine; a null item
 			// throws there.
-			foreach (Study Study in items)
-				Add(Study);
+			foreach (Study study in items)
+				Add(study);
 		}
 		#endregion
 	}

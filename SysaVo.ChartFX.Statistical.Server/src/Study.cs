@@ -53,11 +53,11 @@ namespace SysaVo.ChartFX.Statistical.Server
 		}
 
 		/// <summary>
-		/// True when the encoded kind is 5 or less.
+		/// True when the encoded kind is Custom or less.
 		/// </summary>
 		internal bool SingleOnly() {
 			StudyType type = (StudyType)(this.id / IDMultiplier);
-			return (int)type <= 5;
+			return type <= StudyType.Custom;
 		}
 
 		//--- IPersistable ---
@@ -179,9 +179,9 @@ namespace SysaVo.ChartFX.Statistical.Server
 			}
 		}
 
-		internal virtual void Attach(Statistics Statistics)
+		internal virtual void Attach(Statistics statistics)
 		{
-			this.stats = Statistics;
+			this.stats = statistics;
 			if (stats != null)
 				stats.Refresh();
 
@@ -199,9 +199,9 @@ namespace SysaVo.ChartFX.Statistical.Server
 			if (stats != null) {
 				this.calcs = stats.Calculators;
 				StudyType type = (StudyType)(this.id / IDMultiplier);
-				// Kind 0 and Test evaluate once per calculator; every other kind has a single
+				// Analysis and Test evaluate once per calculator; every other kind has a single
 				// result.
-				this.cc = (int)type == 0 || type == StudyType.Test
+				this.cc = type == StudyType.Analysis || type == StudyType.Test
 					? this.calcs.Count
 					: 1;
 				// Layout is redone before the value is refreshed because the number of rows may
@@ -231,9 +231,9 @@ namespace SysaVo.ChartFX.Statistical.Server
 		{
 			if (double.IsNaN(val)) {
 				StudyType type = (StudyType)(this.id / IDMultiplier);
-				// A missing value becomes blanks as wide as the decimal count for kinds below 5,
-				// and null for the others.
-				return (int)type < 5 ?
+				// A missing value becomes blanks as wide as the decimal count for kinds below
+				// Custom, and null for the others.
+				return type < StudyType.Custom ?
 					new string(' ', decimals) :
 					null;
 			}

@@ -95,8 +95,8 @@ namespace SysaVo.ChartFX.Statistical.Server
 
 		void PaintNormalCurve(PaintMarkBase pm, Calculator calc)
 		{
-			double 					deltaPixels = (m_baseRight - m_baseLeft) / m_numIntervals,
-									i2p, zScore, calcMax;
+			double 					intervalWidth = (m_baseRight - m_baseLeft) / m_numIntervals,
+									value, density, axisMax;
             Point					[]pixels2;
 			int						i;
 			Point3D					p3d;
@@ -104,24 +104,24 @@ namespace SysaVo.ChartFX.Statistical.Server
             Color					border;
 
 			//Don't show normal curve in histograms with only one value "n" times
-			if(deltaPixels == 0.0 || calc.Count < 2 || calc.Get(Analysis.Variance) == 0.0)
+			if(intervalWidth == 0.0 || calc.Count < 2 || calc.Get(Analysis.Variance) == 0.0)
 				return;
 
-			calcMax				= pm.m_axis.Max;
-			i2p					= m_baseLeft;
+			axisMax				= pm.m_axis.Max;
+			value				= m_baseLeft;
 			pixels2				= new Point[m_numIntervals + 1];
 			
 			for(i = 0; i <= m_numIntervals; ++i)
 			{				
 				//Calculate and scale to height of histogram.
-				zScore				= calc.CalculateDistribution(i2p);
+				density				= calc.CalculateDistribution(value);
 
-				p3d.x				= m_axisX.ValueToPixel(i2p);
-				p3d.y				= pm.m_axis.ValueToPixel(zScore * calcMax);
+				p3d.x				= m_axisX.ValueToPixel(value);
+				p3d.y				= pm.m_axis.ValueToPixel(density * axisMax);
 				p3d.z				= pm.m_p3DMarker.z + pm.m_zDist;
 				
 				pixels2[i]			= pm.m_px3D.Proyect(ref p3d);
-				i2p					+= deltaPixels;				
+				value				+= intervalWidth;				
 			}
 			
 			clrBackAlpha			= Color.FromArgb(pm.m_attributesThis.m_clrFore.A / 5, pm.m_attributesThis.m_clrFore);			

@@ -15,11 +15,11 @@ namespace SysaVo.ChartFX.Statistical.Server
     [TypeConverter(typeof(InstanceDescriptorConverter))]
     public sealed class StudyErrorBars : StudyLine, IStudyElement
     {
-        private SysaVo.ChartFX.Statistical.Server.Analysis analysis = Analysis.StandardError;
+        private Analysis analysis = Analysis.StandardError;
         private int markerSize = 4;
 		
 		[EditorBrowsable(EditorBrowsableState.Never)]
-        public StudyErrorBars() : base(StudyType.Analysis, 32)
+        public StudyErrorBars() : base(StudyType.Analysis, (int)Analysis.ErrorBars)
         {
         }
 
@@ -141,7 +141,7 @@ namespace SysaVo.ChartFX.Statistical.Server
         private Int32 series;
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
-        public StudyZScores() : base(StudyType.Analysis, 31)
+        public StudyZScores() : base(StudyType.Analysis, (int)Analysis.ZScores)
         {
         }
 

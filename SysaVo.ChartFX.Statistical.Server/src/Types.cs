@@ -155,9 +155,7 @@ namespace SysaVo.ChartFX.Statistical.Server {
         /// </summary>
         internal static Pen CreatePen(Color color, float width)
         {
-            Pen pen;
-			pen = new Pen(color, width);
-			return pen;
+            return new Pen(color, width);
         }
    }
 

@@ -12,7 +12,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 	/// </summary>
 	public abstract class IntervalChart : StatisticalGallery
 	{
-		private const int DefaultIntervals = 20;
+		internal const int DefaultIntervals = 20;
 
 		internal IGalleryType			m_baseGallery;
 		internal int					m_numIntervals = DefaultIntervals;

@@ -60,7 +60,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 			stream.Serialize("ShowLimits"	, ref m_showLimits		,					true);
 			stream.Serialize("LimitsColor"	, ref m_clrLimit		, Color.Empty);
 			stream.Serialize("LimitLeft"	, ref m_limLeft			,					0	);
-			stream.Serialize("LimitRight"	, ref m_limRight		,					20	);
+			stream.Serialize("LimitRight"	, ref m_limRight		,					DefaultIntervals);
 		}
 
 		#endregion
@@ -392,7 +392,7 @@ namespace SysaVo.ChartFX.Statistical.Server
 		/// <summary>
 		/// Show limited areas right position.  Default = 20 .
 		/// </summary>
-		[DefaultValue(20), NotifyParentProperty(true)]
+		[DefaultValue(DefaultIntervals), NotifyParentProperty(true)]
 		public int	LimitRight
 		{
 			get
